@@ -1,0 +1,314 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.CodeDom.Compiler;
+using System.Runtime.InteropServices;
+using System.Security;
+using System.Windows.Forms;
+
+namespace gUSB_Programmer
+{
+	internal class Devices
+	{
+		private ushort PicDev_wCfgBitInfoCount;
+		private ushort PicDev_wCfgBitInfoIndex;
+		private ushort PicDev_wCfgBitSettingCount;
+		private ushort PicDev_wCfgBitSettingIndex;
+		private ushort PicDev_wNrOfSettingsInField;
+		private Extern ex;
+		
+		public Devices(Extern ex){
+			this.ex = ex;
+		}
+		
+		public int PicDev_GetConfMemSize()
+		{
+			int num = 0;
+			// The result is one past the highest set bit, not the count of set bits. Example: a
+			// mask of 0x25 (bits 0, 2 and 5) gives 6.
+			for (int i = 0; i <= 31; i++)
+			{
+				if (((ulong)ex.PIC_DeviceInfo.dwConfMemUsedLocations0 & (ulong)(1L << (int)i)) != 0UL)
+				{
+					num = i + 1;
+				}
+			}
+			return num;
+		}
+                
+		public uint PicDev_GetVerifyMaskForAddress(uint dwTargetAddress)
+		{
+			// The configuration range is iConfMemSize locations, each taking
+			// i32ConfMemAddressFactor address units starting at lConfMemBase. The sum is widened
+			// to ulong so it cannot overflow uint.
+			if ((ulong)dwTargetAddress >= (ulong)this.ex.PIC_DeviceInfo.lConfMemBase && (ulong)dwTargetAddress < (ulong)this.ex.PIC_DeviceInfo.lConfMemBase + (ulong)this.ex.PIC_DeviceInfo_iConfMemSize * (ulong)this.ex.PicDevInfo_i32ConfMemAddressFactor)
+			{
+				if ((ulong)dwTargetAddress == (ulong)this.ex.PIC_DeviceInfo.lDeviceIdAddr)
+				{
+					// A mask of zero means the device ID location is never compared during verify.
+					return 0u;
+				}
+				// On 14-bit cores the configuration word is verified only on the bits covered by
+				// the known field masks, OR'd together.
+				if ((ulong)dwTargetAddress == (ulong)this.ex.PIC_DeviceInfo.lConfWordAdr && (int)this.ex.PIC_DeviceInfo.iBitsPerInstruction == 14)
+				{
+					return (uint)this.ex.PIC_DeviceInfo.wCfgmask_unknown | (uint)this.ex.PIC_DeviceInfo.wCfgmask_cpbits | (uint)this.ex.PIC_DeviceInfo.wCfgmask_pwrte | (uint)this.ex.PIC_DeviceInfo.wCfgmask_wdte | (uint)this.ex.PIC_DeviceInfo.wCfgmask_oscillator | (uint)this.ex.PIC_DeviceInfo.wCfgmask_cpd | (uint)this.ex.PIC_DeviceInfo.wCfgmask_lvp | (uint)this.ex.PIC_DeviceInfo.wCfgmask_boden | (uint)this.ex.PIC_DeviceInfo.wCfgmask_mclre | (uint)this.ex.PIC_DeviceInfo.wCfgmask_ddebug | (uint)this.ex.PIC_DeviceInfo.wCfgmask_wrcode | (uint)this.ex.PIC_DeviceInfo.wCfgmask_bandgap | (uint)this.ex.PIC_DeviceInfo.wCfgmask_ccpmx;
+				}
+				// 24-bit cores get fixed per-address masks. Addresses in range but not listed fall
+				// through to the width-based default below.
+				if ((int)this.ex.PIC_DeviceInfo.iBitsPerInstruction == 24)
+				{
+					switch (dwTargetAddress)
+					{
+					case 16252928u: return 49935u;
+					case 16252930u: return 32831u;
+					case 16252932u: return 34739u;
+					case 16252934u: return 0u;
+					case 16252936u: return 0u;
+					case 16252938u: return 3u;
+					case 16252940u: return 49154u;
+					}
+				}
+				// In configuration memory, 12-bit cores also use the 14-bit mask 0x3FFF.
+				switch (this.ex.PIC_DeviceInfo.iBitsPerInstruction)
+				{
+				case 12:
+				case 14:
+					return 16383u;
+				case 16:
+					return 65535u;
+				case 24:
+					return 65535u;
+				default:
+					return 65535u;
+				}
+			}
+			// Data EEPROM is checked only after configuration memory, so if the two ranges
+			// overlap, the configuration mask takes precedence. EEPROM bytes are always verified
+			// with 0xFF.
+			if ((ulong)dwTargetAddress >= (ulong)this.ex.PIC_DeviceInfo.lDataMemBase && (long)dwTargetAddress < (long)this.ex.PIC_DeviceInfo.lDataMemBase + this.ex.PIC_DeviceInfo.lDataEEPROMSizeInByte)
+			{
+				return 255u;
+			}
+			// Program memory is verified on the full instruction width. Unknown widths fall back
+			// to 16 bits.
+			switch (this.ex.PIC_DeviceInfo.iBitsPerInstruction)
+			{
+			case 8:
+				return 255u;
+			case 12:
+				return 4095u;
+			case 14:
+				return 16383u;
+			case 16:
+				return 65535u;
+			case 24:
+				return 16777215u;
+			case 32:
+				return uint.MaxValue;
+			default:
+				return 65535u;
+			}
+		}
+                
+		public int PicDev_GetNrOfBitsPerIdLocation()
+		{
+			int result = 12;
+			// Both 16- and 24-bit cores use 16-bit ID locations. Widths of 14 and above that are
+			// not 16 or 24 use 14 bits, and everything below 14 uses 12.
+			if ((int)this.ex.PIC_DeviceInfo.iBitsPerInstruction == 16 || (int)this.ex.PIC_DeviceInfo.iBitsPerInstruction == 24)
+			{
+				result = 16;
+			}
+			else if ((int)this.ex.PIC_DeviceInfo.iBitsPerInstruction >= 14)
+			{
+				result = 14;
+			}
+			return result;
+		}
+		
+		public bool PicDev_IsConfigMemLocationValid(uint dwCfgMemAddress)
+		{
+			bool result = false;
+			// The subtraction is done in uint, so an address below lConfMemBase wraps to a large
+			// value instead of going negative; such addresses then fall through to the second
+			// bitmap check and are rejected there.
+			long num = (long)(dwCfgMemAddress - this.ex.PIC_DeviceInfo.lConfMemBase);
+			
+			// On 16- and 24-bit cores each configuration location spans two address units, so the
+			// byte offset is halved to get a bit index. Example: base + 6 gives bit 3.
+			if ((int)this.ex.PIC_DeviceInfo.iBitsPerInstruction == 24 || (int)this.ex.PIC_DeviceInfo.iBitsPerInstruction == 16)
+			{
+				num /= 2L;
+			}
+			if (num >= 0L && num <= 31L)
+			{
+				if (((int)this.ex.PIC_DeviceInfo.dwConfMemUsedLocations0 & (1 << (int)num)) != 0)
+				{
+					result = true;
+				}
+			}
+			else
+			{
+				// Offsets 32 to 63 are looked up in dwConfMemUsedLocations2; anything outside 0 to
+				// 63 is reported invalid.
+				num -= 32L;
+				if (num >= 0L && num <= 31L && ((int)this.ex.PIC_DeviceInfo.dwConfMemUsedLocations2 & (1 << (int)num)) != 0)
+				{
+					result = true;
+				}
+			}
+			return result;
+		}
+	}
+
+public partial class GTP_USB
+{
+	[DllImport("mpusbapi.dll", EntryPoint = "_MPUSBGetDLLVersion")]
+	private static extern uint _MPUSBGetDLLVersion ();
+	
+	[DllImport("mpusbapi.dll", EntryPoint = "_MPUSBGetDeviceCount")]
+	private static extern uint _MPUSBGetDeviceCount (string pVID_PID);
+	
+	[DllImport("mpusbapi.dll", EntryPoint = "_MPUSBOpen")]
+	private static extern unsafe void* _MPUSBOpen (uint instance, string pVID_PID, string pEP, uint dwDir, uint dwReserved);
+	
+	[DllImport("mpusbapi.dll", EntryPoint = "_MPUSBRead")]
+	private static extern unsafe uint _MPUSBRead (void* handle, void* pData, uint dwLen, uint* pLength, uint dwMilliseconds);
+	
+	[DllImport("mpusbapi.dll", EntryPoint = "_MPUSBWrite")]
+	private static extern unsafe uint _MPUSBWrite (void* handle, void* pData, uint dwLen, uint* pLength, uint dwMilliseconds);
+	
+	[DllImport("mpusbapi.dll", EntryPoint = "_MPUSBReadInt")]
+	private static extern unsafe uint _MPUSBReadInt (void* handle, uint* pData, uint dwLen, uint* pLength, uint dwMilliseconds);
+	
+	[DllImport("mpusbapi.dll", EntryPoint = "_MPUSBClose")]
+	private static extern unsafe bool _MPUSBClose (void* handle);
+	
+	/// <summary>
+	/// The same endpoint name is used for both directions. The direction argument to _MPUSBOpen
+	/// tells the pipes apart.
+	/// </summary>
+	private string vid_pid_norm = "vid_04d8&pid_ffa2";
+	private unsafe void *myOutPipe;
+	private unsafe void *myInPipe;
+	private string out_pipe = "\\MCHP_EP1";
+	private string in_pipe = "\\MCHP_EP1";
+	private const string AVAILABLE_UPDATE = "Ok";
+	private const string HARDWARE_OK = "Ok";
+	
+	public uint GetVersion()
+	{
+		return _MPUSBGetDLLVersion();
+	}
+	
+	public uint CountDevice()
+	{
+		return _MPUSBGetDeviceCount(this.vid_pid_norm);
+	}
+                
+	/// <summary>
+	/// Both pipes use device instance 0, so only the first matching programmer is addressed. The
+	/// direction argument is 0 for write and 1 for read.
+	/// </summary>
+	public unsafe void OpenPipes()
+	{
+		uint instance = 0u;
+		this.myOutPipe = _MPUSBOpen(instance, this.vid_pid_norm, this.out_pipe, 0u, 0u);
+		this.myInPipe = _MPUSBOpen(instance, this.vid_pid_norm, this.in_pipe, 1u, 0u);
+	}
+                
+	public unsafe void ClosePipes()
+	{
+		_MPUSBClose(this.myOutPipe);
+		_MPUSBClose(this.myInPipe);
+	}
+                
+	/// <summary>
+	/// The pipes are opened and closed around every transfer, so no handle stays open between
+	/// packets. The write timeout is 1000 ms.
+	/// </summary>
+	private unsafe void SendPacket(byte* SendData, uint SendLength)
+	{
+		uint num = 1000u;
+		this.OpenPipes();
+		uint num2 = 0u;
+		_MPUSBWrite(this.myOutPipe, (void*)SendData, SendLength, &num2, num);
+		this.ClosePipes();
+	}
+                
+	/// <summary>
+	/// On entry, *ReceiveLength is the buffer capacity. On return, the driver has overwritten it
+	/// with the number of bytes actually read.
+	/// </summary>
+	public unsafe void ReceivePacket(byte* ReceiveData, uint* ReceiveLength)
+	{
+		uint num = 1000u;
+		uint num2 = *ReceiveLength;
+		this.OpenPipes();
+		_MPUSBRead(this.myInPipe, (void*)ReceiveData, num2, ReceiveLength, num);
+		this.ClosePipes();
+	}
+	
+	/// <summary>
+	/// This works like ReceivePacket, except the timeout is 500 ms.
+	/// </summary>
+	private unsafe void ReceivePacketInt(uint* ReceiveData, uint* ReceiveLength)
+	{
+		uint num = 500u;
+		uint num2 = *ReceiveLength;
+		this.OpenPipes();
+		_MPUSBReadInt(this.myInPipe, ReceiveData, num2, ReceiveLength, num);
+		this.ClosePipes();
+	}
+                
+	public void testProcess(ProgressBar abc, RichTextBox txt)
+	{
+		abc.Value = 10;
+		txt.AppendText(Environment.NewLine + "asfasgsdg");
+		MessageBox.Show("1");
+		abc.Value += 10;
+		txt.AppendText(Environment.NewLine + "asfasgsdg");
+		MessageBox.Show("2");
+		abc.Value += 10;
+		txt.AppendText(Environment.NewLine + "asfasgsdg");
+		MessageBox.Show("4");
+		txt.AppendText(Environment.NewLine + "asfasgsdg");
+		abc.Value += 10;
+	}
+
+    /// <summary>
+    /// The target string is compared exactly and case-sensitively. Any other value does nothing.
+    /// </summary>
+    internal void updateFirmware(string p, ToolStripProgressBar progressBar, RichTextBox richTextBox)
+    {
+        if (p.Equals("PIC"))
+        {
+            updateFirmwarePIC(progressBar, richTextBox);
+        }
+        if (p.Equals("AVR"))
+        {
+            updateFirmwareAVR(progressBar, richTextBox);
+        }
+    }
+
+    internal void updateFirmwareBODY2(string p, ToolStripProgressBar progressBar, RichTextBox richTextBox)
+    {
+        if (p.Equals("PIC"))
+        {
+            updateFirmwareBODY_PIC2(progressBar, richTextBox);
+        }
+    }
+
+    internal void updateFirmwareBOOT(string p, ToolStripProgressBar toolStripProgressBar, RichTextBox richTextBox)
+    {
+        if (p.Equals("SEC"))
+        {
+            updateFirmwareBOOT_SEC(toolStripProgressBar, richTextBox);
+        }
+        if (p.Equals("PRI"))
+        {
+            updateFirmwareBOOT_PRI(toolStripProgressBar, richTextBox);
+        }
+    }
+}
+}
