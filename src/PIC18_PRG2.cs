@@ -12,6 +12,7 @@ namespace gUSB_Programmer
         private uint dwStartOfOperation;
 		private bool PIC18F_fUseOldBulkEraseCommands = false;
 		private ToolStripProgressBar progressBar;
+		private GTP_USB usbapi = new GTP_USB();
 		// ------------------------------------------------
 		// Constructor
 		// ------------------------------------------------
@@ -67,13 +68,18 @@ namespace gUSB_Programmer
 		{
 			bool fReadRet = true;
 			
+			PIC18F_SetTablePointer(dwAddress);
 			for (uint i = 0; i < dwNumberOfCodeWords; i++)
 			{
-				uint LSB = 0xCD;
-				uint MSB = 0xAB;
-                // Every requested word gets the same fixed value 0xABCD whatever the address, and
-                // the buffer must hold at least dwNumberOfCodeWords entries.
-                pdwDestBuffer[i] = (MSB << 8) | (LSB);
+				byte LSB, MSB;
+                // Two table reads with post-increment give the low byte, then the high byte; the
+                // buffer must hold at least dwNumberOfCodeWords entries.
+                if (!usbapi.ReadICSPByte(Defines.PIC18F_TABLE_READ_POST_INCREMENT, out LSB) ||
+                    !usbapi.ReadICSPByte(Defines.PIC18F_TABLE_READ_POST_INCREMENT, out MSB))
+                {
+                    return false;
+                }
+                pdwDestBuffer[i] = ((uint)MSB << 8) | (LSB);
 			}
 			
 			return fReadRet;
@@ -187,12 +193,23 @@ namespace gUSB_Programmer
         // ---------------------------------------------------
         // Utility functions
         // ---------------------------------------------------
+		/// <summary>
+		/// Loads TBLPTRU, TBLPTRH and TBLPTRL with core instructions: MOVLW with each byte, then
+		/// MOVWF to the register.
+		/// </summary>
 		public void PIC18F_SetTablePointer(uint dwTablePointer)
 		{
+			PIC18F_SendProgrammingCommandWithPayload(Defines.PIC18F_CORE_INSTRUCTION, (UInt16)(0x0E00 | ((dwTablePointer >> 16) & 0x3F)));	// MOVLW Addr[21:16]
+			PIC18F_SendProgrammingCommandWithPayload(Defines.PIC18F_CORE_INSTRUCTION, 0x6EF8);	// MOVWF TBLPTRU
+			PIC18F_SendProgrammingCommandWithPayload(Defines.PIC18F_CORE_INSTRUCTION, (UInt16)(0x0E00 | ((dwTablePointer >> 8) & 0xFF)));	// MOVLW Addr[15:8]
+			PIC18F_SendProgrammingCommandWithPayload(Defines.PIC18F_CORE_INSTRUCTION, 0x6EF7);	// MOVWF TBLPTRH
+			PIC18F_SendProgrammingCommandWithPayload(Defines.PIC18F_CORE_INSTRUCTION, (UInt16)(0x0E00 | (dwTablePointer & 0xFF)));	// MOVLW Addr[7:0]
+			PIC18F_SendProgrammingCommandWithPayload(Defines.PIC18F_CORE_INSTRUCTION, 0x6EF6);	// MOVWF TBLPTRL
 		}
 
         public void PIC18F_SendProgrammingCommandWithPayload(UInt16 w4BitControlCode, UInt16 wPayload)
         {
+            usbapi.SendICSPCommand((byte)w4BitControlCode, wPayload);
         }
 	}	
 }

@@ -77,6 +77,7 @@ namespace gUSB_Programmer
         {
             Config.CFG_Init();
             Config.CFG_Load();
+            new Devices(this.ex).PicDev_SelectDevice(ex.Config.sz40DeviceName);
             pic_hex.PIC_HEX_Init();
 
             PIC_PRG2 prg = new PIC_PRG2(this.ex, this.progressBar);
@@ -113,16 +114,19 @@ namespace gUSB_Programmer
         }
 
         /// <summary>
-        /// PIC_HEX_LoadFile returns 0 on success; any other value stops before programming.
+        /// PIC_HEX_LoadFile returns 0 on success; any other value is the first bad line, which is
+        /// reported in richTextMessage, and stops before programming.
         /// </summary>
         public bool LoadFileAndProgramPic(string fn, bool program_too)
         {
             int ok;
+            long lBadLine = pic_hex.PIC_HEX_LoadFile(fn);
 
-            ok = (pic_hex.PIC_HEX_LoadFile(fn) == 0 ? 1 : 0);
+            ok = (lBadLine == 0 ? 1 : 0);
 
             if (ok == 0)
             {
+                richTextMessage.AppendText(Environment.NewLine + " " + fn + ": error in line " + lBadLine);
                 return false;
             }
             if (program_too == false)
@@ -288,7 +292,7 @@ namespace gUSB_Programmer
 
 
             m_iMessagePanelUsage = 3; 
-            return false;
+            return ErrorsEncountered == 0;
         }
 
         /// <summary>

@@ -20,6 +20,37 @@ namespace gUSB_Programmer
 			this.ex = ex;
 		}
 		
+		/// <summary>
+		/// Fills PIC_DeviceInfo with the data-sheet parameters of the named device. The
+		/// PIC18F4550 is the one device known; any other name leaves PIC_DeviceInfo as it was.
+		/// </summary>
+		public void PicDev_SelectDevice(string sz40DeviceName)
+		{
+			switch (sz40DeviceName)
+			{
+			case "PIC18F4550":
+				ex.PIC_DeviceInfo.sz40DeviceName = sz40DeviceName;
+				ex.PIC_DeviceInfo.iBitsPerInstruction = 16;
+				ex.PIC_DeviceInfo.iCodeMemType = Defines.PIC_MT_FLASH;
+				ex.PIC_DeviceInfo.lCodeMemSize = 0x4000;
+				ex.PIC_DeviceInfo.lCodeMemWriteLatchSize = 32;
+				ex.PIC_DeviceInfo.lCodeMemEraseLatchSize = 64;
+				ex.PIC_DeviceInfo.lDataMemBase = 0xF00000;
+				ex.PIC_DeviceInfo.lDataEEPROMSizeInByte = 256;
+				ex.PIC_DeviceInfo.lConfMemBase = 0x300000;
+				ex.PIC_DeviceInfo.dwConfMemUsedLocations0 = 0x7F;
+				ex.PIC_DeviceInfo.lIdMemBase = 0x200000;
+				ex.PIC_DeviceInfo.lIdMemSize = 8;
+				ex.PIC_DeviceInfo.lDeviceIdAddr = 0x3FFFFE;
+				ex.PIC_DeviceInfo.wEraseAlgo = 0x12;
+				ex.PIC_DeviceInfo.wCodeProgAlgo = Defines.PIC_ALGO_PIC18F_OLD;
+				ex.PIC_DeviceInfo.lAddressOscCal = -1;
+				ex.PicDevInfo_i32ConfMemAddressFactor = 2;
+				ex.PIC_DeviceInfo_iConfMemSize = PicDev_GetConfMemSize();
+				break;
+			}
+		}
+
 		public int PicDev_GetConfMemSize()
 		{
 			int num = 0;
@@ -167,22 +198,22 @@ public partial class GTP_USB
 	private static extern uint _MPUSBGetDLLVersion ();
 	
 	[DllImport("mpusbapi.dll", EntryPoint = "_MPUSBGetDeviceCount")]
-	private static extern uint _MPUSBGetDeviceCount (string pVID_PID);
+	internal static extern uint _MPUSBGetDeviceCount (string pVID_PID);
 	
 	[DllImport("mpusbapi.dll", EntryPoint = "_MPUSBOpen")]
-	private static extern unsafe void* _MPUSBOpen (uint instance, string pVID_PID, string pEP, uint dwDir, uint dwReserved);
+	internal static extern unsafe void* _MPUSBOpen (uint instance, string pVID_PID, string pEP, uint dwDir, uint dwReserved);
 	
 	[DllImport("mpusbapi.dll", EntryPoint = "_MPUSBRead")]
-	private static extern unsafe uint _MPUSBRead (void* handle, void* pData, uint dwLen, uint* pLength, uint dwMilliseconds);
+	internal static extern unsafe uint _MPUSBRead (void* handle, void* pData, uint dwLen, uint* pLength, uint dwMilliseconds);
 	
 	[DllImport("mpusbapi.dll", EntryPoint = "_MPUSBWrite")]
-	private static extern unsafe uint _MPUSBWrite (void* handle, void* pData, uint dwLen, uint* pLength, uint dwMilliseconds);
+	internal static extern unsafe uint _MPUSBWrite (void* handle, void* pData, uint dwLen, uint* pLength, uint dwMilliseconds);
 	
 	[DllImport("mpusbapi.dll", EntryPoint = "_MPUSBReadInt")]
 	private static extern unsafe uint _MPUSBReadInt (void* handle, uint* pData, uint dwLen, uint* pLength, uint dwMilliseconds);
 	
 	[DllImport("mpusbapi.dll", EntryPoint = "_MPUSBClose")]
-	private static extern unsafe bool _MPUSBClose (void* handle);
+	internal static extern unsafe bool _MPUSBClose (void* handle);
 	
 	/// <summary>
 	/// The same endpoint name is used for both directions. The direction argument to _MPUSBOpen
