@@ -12,12 +12,12 @@ namespace gUSB_Programmer
 	public class frmMain : System.Windows.Forms.Form
 	{
 		private System.ComponentModel.IContainer components = null;
-        private System.Windows.Forms.MenuStrip menuStrip1;
+        internal System.Windows.Forms.MenuStrip menuStrip1;
         private System.Windows.Forms.ToolStripMenuItem mnuFile;
         private System.Windows.Forms.ToolStripMenuItem mnuFileOpen;
         private System.Windows.Forms.ToolStripMenuItem mnuDevice;
-        internal System.Windows.Forms.ToolStripMenuItem mnuDeviceProgram;
-        internal System.Windows.Forms.ToolStripMenuItem mnuDeviceRead;
+        private System.Windows.Forms.ToolStripMenuItem mnuDeviceProgram;
+        private System.Windows.Forms.ToolStripMenuItem mnuDeviceRead;
         private System.Windows.Forms.ToolStripMenuItem mnuTools;
         private System.Windows.Forms.ToolStripMenuItem mnuToolsHardwareTest;
         private System.Windows.Forms.ToolStripMenuItem mnuToolsDetectPIC16F;

@@ -50,7 +50,7 @@ namespace gUSB_Programmer
                 this.txtMessage.AppendText(" Opening GTP-USB  Ind.#0" + Environment.NewLine + " Hardware " + t);
 
                 string t2 = usbapi.TestHardwareExtend();
-                this.txtMessage.AppendText(" Opening GTP-USB  Ind.#0" + Environment.NewLine + " Hardware " + t2);
+                this.txtMessage.AppendText(Environment.NewLine + " Opening GTP-USB  Ind.#0" + Environment.NewLine + " Hardware " + t2);
              
             }
             else if (this.job.Equals("Detect Device"))
