@@ -188,6 +188,7 @@ namespace gUSB_Programmer
                 }
                 else
                 {
+                    x >>= 4;
                     break;
                 }
             }

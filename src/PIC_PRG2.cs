@@ -276,7 +276,7 @@ namespace gUSB_Programmer
                         lstart = d.PicDev_GetConfMemSize();
                         if (lstart > 0)
                         {  // dsPIC Bootsize
-                            for (i = 0; i <= lstart; i++)
+                            for (i = 0; i < lstart; i++)
                             {
                                 ConfigWordAddress = (uint)ex.PIC_DeviceInfo.lConfMemBase + 2 * (uint)i;
                                 d.PicDev_GetVerifyMaskForAddress(ConfigWordAddress);
@@ -310,7 +310,10 @@ namespace gUSB_Programmer
                             {
                                 for (i = 0; (i < ex.PIC_DeviceInfo.lCodeMemSize) && (i < 0x10000); i++)
                                 {
-                                    fIsNonBlank = true;
+                                    if (dwBuffer[i] != blank_value)
+                                    {
+                                        fIsNonBlank = true;
+                                    }
                                 }
                             }
                             else
@@ -419,9 +422,9 @@ namespace gUSB_Programmer
             else
             {
                 // Calibration is captured only when the caller passes the flag and calibration is
-                // already marked as erased. The oscillator word is taken only when its address
+                // not yet marked as erased. The oscillator word is taken only when its address
                 // lies inside code memory.
-                if (((iEraseOptions & ERASE_INCLUDING_CALIBRATION) != 0) && (ex.PIC_iHaveErasedCalibration))
+                if (((iEraseOptions & ERASE_INCLUDING_CALIBRATION) != 0) && (!ex.PIC_iHaveErasedCalibration))
                 {
                     if ((ex.PIC_DeviceInfo.lAddressOscCal >= 0) && (ex.PIC_DeviceInfo.lAddressOscCal < ex.PIC_DeviceInfo.lCodeMemSize))
                     {
@@ -505,8 +508,8 @@ namespace gUSB_Programmer
                         case 0x17:
                             {  // 12C508/509, 16F84/4x, 16FF62x
                                 // With iDontCareForOsccal set, calibration is marked as erased, so
-                                // a later call with ERASE_INCLUDING_CALIBRATION captures the
-                                // calibration values.
+                                // a later call with ERASE_INCLUDING_CALIBRATION no longer captures
+                                // the calibration values.
                                 if (ex.Config.iDontCareForOsccal)
                                 {
                                     ex.PIC_iHaveErasedCalibration = true;

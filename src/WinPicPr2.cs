@@ -357,7 +357,7 @@ namespace gUSB_Programmer
                     x = 0;
                     u16RangeFlag = 0;
 
-                    for (iBytesInRow = 0; ((iBytesInRow < iNBytes) && (iAddr < i32NLocations)); iBytesInRow++)
+                    for (iBytesInRow = 0; ((iBytesInRow < iNBytes) && ((iAddr + iBytesInRow) < i32NLocations)); iBytesInRow++)
                     {
                         if ((ex.PicBuf[iWhichMemory].pwFlags[iAddr + iBytesInRow] & 1) > 0)
                         {
@@ -377,7 +377,7 @@ namespace gUSB_Programmer
                         memStream.Write(Conversion.UIntToHex_chars(uiTargetAddress, 3));
                         memStream.Write(' ');
 
-                        for (iBytesInRow = 0; ((iBytesInRow < iNBytes) && (iAddr < i32NLocations)); iBytesInRow++)
+                        for (iBytesInRow = 0; ((iBytesInRow < iNBytes) && ((iAddr + iBytesInRow) < i32NLocations)); iBytesInRow++)
                         {
                             uint ui32PicData = (*(ex.PicBuf[iWhichMemory].pdwData + iAddr + iBytesInRow));
                             u16RangeFlag = (*(ex.PicBuf[iWhichMemory].pwFlags + iAddr + iBytesInRow));
@@ -411,7 +411,7 @@ namespace gUSB_Programmer
 
                         memStream.Write(' ');
 
-                        for (iBytesInRow = 0; ((iBytesInRow < iNBytes) && (iAddr < i32NLocations)); iBytesInRow++)
+                        for (iBytesInRow = 0; ((iBytesInRow < iNBytes) && ((iAddr + iBytesInRow) < i32NLocations)); iBytesInRow++)
                         {
                             uint ui32PicData = (*(ex.PicBuf[iWhichMemory].pdwData + iAddr + iBytesInRow));
                             if (ex.PIC_DeviceInfo.iBitsPerInstruction > 16)
@@ -486,7 +486,7 @@ namespace gUSB_Programmer
                 {
                     // The hex and ASCII columns are filled only while the address is below 4096
                     // and below the EEPROM size. Rows beyond that show only the address.
-                    addr32 = pic_hex.PicBuf_ArrayIndexToTargetAddress(1, (UInt16)iAddr);
+                    addr32 = pic_hex.PicBuf_ArrayIndexToTargetAddress(1, (UInt32)iAddr);
 
                     /* ------------------------ range flags stuff ------------------------ */
 

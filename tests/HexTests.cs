@@ -18,6 +18,9 @@ namespace gUSB_Programmer.Tests
                 Assert.Equal("300000 :", form.grpSetting.Controls[Defines.INDEX_OF_LABEL_ADDRESS_MY].Text);
                 Assert.Equal("1224", form.grpSetting.Controls[Defines.INDEX_OF_LABEL_CONFIG_MY].Text);
                 Assert.Contains("loaded", form.richTextMessage.Text);
+
+                TestWindow.OpenHex(form, ":0200000400807A\n:0600000011223344556695\n:00000001FF\n");
+                Assert.Equal("800000 2211 4433 6655  .\"3DUf", form.richTextCode.Lines[0]);
             }
         }
 

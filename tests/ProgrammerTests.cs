@@ -90,7 +90,7 @@ namespace gUSB_Programmer.Tests
         }
 
         [Fact]
-        public void EraseKeepsTheCalibrationOnlyWhenAskedAndAlreadyErased()
+        public void EraseSavesTheCalibrationOnlyBeforeItIsErased()
         {
             Extern ex = new Extern();
             ex.PIC_DeviceInfo.iBitsPerInstruction = 14;
@@ -102,13 +102,36 @@ namespace gUSB_Programmer.Tests
             prg.PIC_PRG_Init();
 
             prg.PIC_PRG_Erase(Defines.PIC_ERASE_ALL | Defines.PIC_SAVE_CALIBRATION);
-            Assert.Equal(-1, ex.PIC_lOscillatorCalibrationWord);
-            prg.PIC_PRG_Erase(Defines.PIC_ERASE_ALL);
-            Assert.Equal(-1, ex.PIC_lOscillatorCalibrationWord);
-            prg.PIC_PRG_Erase(Defines.PIC_ERASE_ALL | Defines.PIC_SAVE_CALIBRATION);
-
             Assert.Equal(0x3478, ex.PIC_lOscillatorCalibrationWord);
             Assert.Equal(0x1000, ex.PIC_lBandgapCalibrationBits);
+            ex.PIC_lOscillatorCalibrationWord = 0x3410;
+            prg.PIC_PRG_Erase(Defines.PIC_ERASE_ALL | Defines.PIC_SAVE_CALIBRATION);
+
+            Assert.Equal(0x3410, ex.PIC_lOscillatorCalibrationWord);
+        }
+
+        [Fact]
+        public unsafe void BlankCheckComparesEachCodeWord()
+        {
+            Extern ex = new Extern();
+            ex.PIC_DeviceInfo.iBitsPerInstruction = 16;
+            ex.PIC_DeviceInfo.lCodeMemSize = 8;
+            PIC18_PRG2 pic18 = new PIC18_PRG2(null);
+            pic18.PIC18F_SetDeviceFamily(Defines.PIC18_FAMILY_4550, 4, 32);
+            uint[] words = Enumerable.Repeat(0xFFFFu, 8).ToArray();
+            bool notBlank = true;
+
+            fixed (uint* p = words)
+            {
+                pic18.PIC18F_WriteCodeMemory(0, p, 8);
+                new PIC_PRG2(ex, null).PIC_PRG_ReadAll(true, &notBlank);
+                Assert.False(notBlank);
+                words[7] = 0x1234;
+                pic18.PIC18F_WriteCodeMemory(0, p, 8);
+            }
+            new PIC_PRG2(ex, null).PIC_PRG_ReadAll(true, &notBlank);
+
+            Assert.True(notBlank);
         }
     }
 }
