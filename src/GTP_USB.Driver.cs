@@ -1,0 +1,157 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+
+namespace gUSB_Programmer
+{
+public partial class GTP_USB
+{
+	[DllImport("mpusbapi.dll", EntryPoint = "_MPUSBGetDLLVersion")]
+	private static extern uint _MPUSBGetDLLVersion ();
+	
+	[DllImport("mpusbapi.dll", EntryPoint = "_MPUSBGetDeviceCount")]
+	internal static extern uint _MPUSBGetDeviceCount (string pVID_PID);
+	
+	[DllImport("mpusbapi.dll", EntryPoint = "_MPUSBOpen")]
+	internal static extern unsafe void* _MPUSBOpen (uint instance, string pVID_PID, string pEP, uint dwDir, uint dwReserved);
+	
+	[DllImport("mpusbapi.dll", EntryPoint = "_MPUSBRead")]
+	internal static extern unsafe uint _MPUSBRead (void* handle, void* pData, uint dwLen, uint* pLength, uint dwMilliseconds);
+	
+	[DllImport("mpusbapi.dll", EntryPoint = "_MPUSBWrite")]
+	internal static extern unsafe uint _MPUSBWrite (void* handle, void* pData, uint dwLen, uint* pLength, uint dwMilliseconds);
+	
+	[DllImport("mpusbapi.dll", EntryPoint = "_MPUSBReadInt")]
+	private static extern unsafe uint _MPUSBReadInt (void* handle, uint* pData, uint dwLen, uint* pLength, uint dwMilliseconds);
+	
+	[DllImport("mpusbapi.dll", EntryPoint = "_MPUSBClose")]
+	internal static extern unsafe bool _MPUSBClose (void* handle);
+	
+	/// <summary>
+	/// The same endpoint name is used for both directions. The direction argument to _MPUSBOpen
+	/// tells the pipes apart.
+	/// </summary>
+	private string vid_pid_norm = "vid_04d8&pid_ffa2";
+	private unsafe void *myOutPipe;
+	private unsafe void *myInPipe;
+	private string out_pipe = "\\MCHP_EP1";
+	private string in_pipe = "\\MCHP_EP1";
+	private const string AVAILABLE_UPDATE = "Ok";
+	private const string HARDWARE_OK = "Ok";
+	
+	public uint GetVersion()
+	{
+		return _MPUSBGetDLLVersion();
+	}
+	
+	public uint CountDevice()
+	{
+		return _MPUSBGetDeviceCount(this.vid_pid_norm);
+	}
+                
+	/// <summary>
+	/// Both pipes use device instance 0, so only the first matching programmer is addressed. The
+	/// direction argument is 0 for write and 1 for read.
+	/// </summary>
+	public unsafe void OpenPipes()
+	{
+		uint instance = 0u;
+		this.myOutPipe = _MPUSBOpen(instance, this.vid_pid_norm, this.out_pipe, 0u, 0u);
+		this.myInPipe = _MPUSBOpen(instance, this.vid_pid_norm, this.in_pipe, 1u, 0u);
+	}
+                
+	public unsafe void ClosePipes()
+	{
+		_MPUSBClose(this.myOutPipe);
+		_MPUSBClose(this.myInPipe);
+	}
+                
+	/// <summary>
+	/// The pipes are opened and closed around every transfer, so no handle stays open between
+	/// packets. The write timeout is 1000 ms.
+	/// </summary>
+	private unsafe void SendPacket(byte* SendData, uint SendLength)
+	{
+		uint num = 1000u;
+		this.OpenPipes();
+		uint num2 = 0u;
+		_MPUSBWrite(this.myOutPipe, (void*)SendData, SendLength, &num2, num);
+		this.ClosePipes();
+	}
+                
+	/// <summary>
+	/// On entry, *ReceiveLength is the buffer capacity. On return, the driver has overwritten it
+	/// with the number of bytes actually read.
+	/// </summary>
+	public unsafe void ReceivePacket(byte* ReceiveData, uint* ReceiveLength)
+	{
+		uint num = 1000u;
+		uint num2 = *ReceiveLength;
+		this.OpenPipes();
+		_MPUSBRead(this.myInPipe, (void*)ReceiveData, num2, ReceiveLength, num);
+		this.ClosePipes();
+	}
+	
+	/// <summary>
+	/// This works like ReceivePacket, except the timeout is 500 ms.
+	/// </summary>
+	private unsafe void ReceivePacketInt(uint* ReceiveData, uint* ReceiveLength)
+	{
+		uint num = 500u;
+		uint num2 = *ReceiveLength;
+		this.OpenPipes();
+		_MPUSBReadInt(this.myInPipe, ReceiveData, num2, ReceiveLength, num);
+		this.ClosePipes();
+	}
+                
+	public void testProcess(ProgressBar abc, RichTextBox txt)
+	{
+		abc.Value = 10;
+		txt.AppendText(Environment.NewLine + "asfasgsdg");
+		MessageBox.Show("1");
+		abc.Value += 10;
+		txt.AppendText(Environment.NewLine + "asfasgsdg");
+		MessageBox.Show("2");
+		abc.Value += 10;
+		txt.AppendText(Environment.NewLine + "asfasgsdg");
+		MessageBox.Show("4");
+		txt.AppendText(Environment.NewLine + "asfasgsdg");
+		abc.Value += 10;
+	}
+
+    /// <summary>
+    /// The target string is compared exactly and case-sensitively. Any other value does nothing.
+    /// </summary>
+    internal void updateFirmware(string p, ToolStripProgressBar progressBar, RichTextBox richTextBox)
+    {
+        if (p.Equals("PIC"))
+        {
+            updateFirmwarePIC(progressBar, richTextBox);
+        }
+        if (p.Equals("AVR"))
+        {
+            updateFirmwareAVR(progressBar, richTextBox);
+        }
+    }
+
+    internal void updateFirmwareBODY2(string p, ToolStripProgressBar progressBar, RichTextBox richTextBox)
+    {
+        if (p.Equals("PIC"))
+        {
+            updateFirmwareBODY_PIC2(progressBar, richTextBox);
+        }
+    }
+
+    internal void updateFirmwareBOOT(string p, ToolStripProgressBar toolStripProgressBar, RichTextBox richTextBox)
+    {
+        if (p.Equals("SEC"))
+        {
+            updateFirmwareBOOT_SEC(toolStripProgressBar, richTextBox);
+        }
+        if (p.Equals("PRI"))
+        {
+            updateFirmwareBOOT_PRI(toolStripProgressBar, richTextBox);
+        }
+    }
+}
+}
