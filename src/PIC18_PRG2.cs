@@ -6,7 +6,7 @@ namespace gUSB_Programmer
 {
     class PIC18_PRG2
     {
-		private uint dwChipFamily = 0xA;
+		private uint dwChipFamily = Defines.PIC18_FAMILY_458;
 		private uint PIC18F_dwWriteBufferSize_words = 0x4;
 		private uint PIC18F_dwEraseBufferSize_words = 0x20;
         private uint dwStartOfOperation;
@@ -37,14 +37,14 @@ namespace gUSB_Programmer
 		// and an external HV programmer is needed!
 		public bool PIC18F_EraseChip()
 		{
-			// Only families 10, 20, 21 and 22 are dispatched, and every path returns false.
+			// Only the four PIC18_FAMILY_* families are dispatched, and every path returns false.
 			switch (dwChipFamily)
 			{
-				case 10:	// PIC18F458 family
+				case Defines.PIC18_FAMILY_458:
 					return PIC18F_EraseChip_458();
-				case 20:	// PIC18F4550 family
-				case 21:	// PIC18F2550 family
-				case 22:	// PIC18F4450 family
+				case Defines.PIC18_FAMILY_4580:
+				case Defines.PIC18_FAMILY_4550:
+				case Defines.PIC18_FAMILY_4680:
 					return PIC18F_EraseChip_4550();
 				default:
 					return false;
@@ -113,16 +113,16 @@ namespace gUSB_Programmer
 				// If no user specified write buffer exists then use the preset values
 				switch (dwChipFamily)
 				{
-					case 10:	// PIC18F458 family
+					case Defines.PIC18_FAMILY_458:
 						size_max_per_transfer = 4;
 						break;
-					case 20:	// PIC18F4550 family
+					case Defines.PIC18_FAMILY_4580:
                         size_max_per_transfer = 4;
                         break;
-					case 21:	// PIC18F2550 family
+					case Defines.PIC18_FAMILY_4550:
 						size_max_per_transfer = 16;
 						break;
-					case 22:	// PIC18F4450 family
+					case Defines.PIC18_FAMILY_4680:
 						size_max_per_transfer = 32;
 						break;
 					default:
@@ -152,12 +152,13 @@ namespace gUSB_Programmer
 	                ushort wData = (ushort)(pdwSourceData[iter + i]);
 
 					ushort w4BitControlCode;
-					// The last word of each chunk is sent with control code 0xF and the rest with
-					// 0xD, so the final word of every chunk differs from the others.
+					// The last word of each chunk is sent with Table Write Start Programming and the
+					// rest with Table Write Post-Increment by 2, so the final word of every chunk
+					// starts the write.
 					if (i == dwDataAmountPerTransfer - 1)
-						w4BitControlCode = 0xF;
+						w4BitControlCode = Defines.PIC18F_TABLE_WRITE_START_PROGRAMMING;
 					else
-						w4BitControlCode = 0xD;
+						w4BitControlCode = Defines.PIC18F_TABLE_WRITE_POST_INC_BY_2;
 
 					PIC18F_SendProgrammingCommandWithPayload(w4BitControlCode, wData);
 				}

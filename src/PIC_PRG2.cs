@@ -21,7 +21,7 @@ namespace gUSB_Programmer
         /// This is a bit flag tested against iEraseOptions with a bitwise AND, so it can be
         /// combined with other option bits.
         /// </summary>
-        const int ERASE_INCLUDING_CALIBRATION = 128;
+        const int ERASE_INCLUDING_CALIBRATION = Defines.PIC_SAVE_CALIBRATION;
 
         Extern ex;
         Config2 Config;
@@ -45,10 +45,10 @@ namespace gUSB_Programmer
             ex.PIC_lBandgapCalibrationBits = -1;
             ex.PIC_lOscillatorCalibrationWord = -1;
             ex.PIC_iHaveErasedCalibration = false;
-            ex.PIC_PRG_iBatchProgState = 0;
-            ex.PIC_PRG_iBatchProgState2 = 0;
-            ex.PIC_PRG_iTaskLoadHexFile = 0;
-            ex.PIC_PRG_iTaskLoadHexFile = 0;
+            ex.PIC_PRG_iBatchProgState = Defines.BATCH_PROG_OFF;
+            ex.PIC_PRG_iBatchProgState2 = Defines.BATCH_PROG_OFF_MY;
+            ex.PIC_PRG_iTaskLoadHexFile = Defines.TASK_LOAD_HEX_FILE_OFF;
+            ex.PIC_PRG_iTaskLoadHexFile = Defines.TASK_LOAD_HEX_FILE_OFF;
         }
 
         /// <summary>
@@ -66,22 +66,22 @@ namespace gUSB_Programmer
                 ex.Config.dwUnknownCodeMemorySize = 65536;
             }
             // Any width other than 12, 14, 16 or 24 is replaced. The default is 14, unless the
-            // programming algorithm id is 20, 18 or 17.
+            // programming algorithm is the PIC10F, PIC18F or dsPIC30F one.
             if ((ex.PIC_DeviceInfo.iBitsPerInstruction != 12) &&
                 (ex.PIC_DeviceInfo.iBitsPerInstruction != 14) &&
                 (ex.PIC_DeviceInfo.iBitsPerInstruction != 16) &&
                 (ex.PIC_DeviceInfo.iBitsPerInstruction != 24) )
             {
                 ex.PIC_DeviceInfo.iBitsPerInstruction = 14;
-                if (ex.PIC_DeviceInfo.wCodeProgAlgo == 20)
+                if (ex.PIC_DeviceInfo.wCodeProgAlgo == Defines.PIC_ALGO_PIC10F)
                 {  // 12F508/509
                     ex.PIC_DeviceInfo.iBitsPerInstruction = 12;
                 }
-                if (ex.PIC_DeviceInfo.wCodeProgAlgo == 18)
+                if (ex.PIC_DeviceInfo.wCodeProgAlgo == Defines.PIC_ALGO_PIC18F)
                 {  // 18Fxxxx
                     ex.PIC_DeviceInfo.iBitsPerInstruction = 16;
                 }
-                if (ex.PIC_DeviceInfo.wCodeProgAlgo == 17)
+                if (ex.PIC_DeviceInfo.wCodeProgAlgo == Defines.PIC_ALGO_dsPIC30F)
                 {  // 24Fxxxx, 24Exxxx
                     ex.PIC_DeviceInfo.iBitsPerInstruction = 24;
                 }
@@ -152,16 +152,16 @@ namespace gUSB_Programmer
                 // prepare some default latch size and row size
                 if (InstructionCodeDeviceID <= 999)
                 {  // 18F1234, 18LF1234
-                    DevID = 0x0A;
+                    DevID = Defines.PIC18_FAMILY_458;
                     dwRowSize = 0x8;
                     dwEraseSize = 0x40;
                 }
                 else
                 {
                     switch (ex.PIC_DeviceInfo.lCodeMemWriteLatchSize) {
-                        case 32: DevID = 0x15; dwRowSize = 0x20; dwEraseSize = 0x40; break;
-                        case 64: DevID = 0x16; dwRowSize = 0x40; dwEraseSize = 0x40; break;
-                        default: DevID = 0x14; dwRowSize = 0x08; dwEraseSize = 0x40;
+                        case 32: DevID = Defines.PIC18_FAMILY_4550; dwRowSize = 0x20; dwEraseSize = 0x40; break;
+                        case 64: DevID = Defines.PIC18_FAMILY_4680; dwRowSize = 0x40; dwEraseSize = 0x40; break;
+                        default: DevID = Defines.PIC18_FAMILY_4580; dwRowSize = 0x08; dwEraseSize = 0x40;
                             break;
                     }
                 }
@@ -180,7 +180,7 @@ namespace gUSB_Programmer
                     (InstructionCodeDeviceID == 4480) ||
                     (InstructionCodeDeviceID == 4580) )
                 {  // 8 words write buffer and 64 words block erase
-                    DevID = 0x14;
+                    DevID = Defines.PIC18_FAMILY_4580;
                     dwRowSize = 0x8;
                     dwEraseSize = 0x40;
                 }
@@ -189,7 +189,7 @@ namespace gUSB_Programmer
                     (InstructionCodeDeviceID == 4455) ||
                     (InstructionCodeDeviceID == 4550))
                 {  // 32 words write buffer and 64 words block erase
-                    DevID = 0x15;
+                    DevID = Defines.PIC18_FAMILY_4550;
                     dwRowSize = 0x20;
                     dwEraseSize = 0x40;
                 }
@@ -205,7 +205,7 @@ namespace gUSB_Programmer
                     (InstructionCodeDeviceID == 4680) ||
                     (InstructionCodeDeviceID == 2585) )
                 {  // 64 words write buffer and 64 words block erase
-                    DevID = 0x16;
+                    DevID = Defines.PIC18_FAMILY_4680;
                     dwRowSize = 0x40;
                     dwEraseSize = 0x40;
                 }
@@ -308,7 +308,7 @@ namespace gUSB_Programmer
                         {
                             if (blank_check_only)
                             {
-                                for (i = 0; (i < ex.PIC_DeviceInfo.lCodeMemSize) && (i < 0x10000); i++)
+                                for (i = 0; (i < ex.PIC_DeviceInfo.lCodeMemSize) && (i < Defines.PIC_BUF_CODE_SIZE); i++)
                                 {
                                     if (dwBuffer[i] != blank_value)
                                     {
@@ -321,22 +321,22 @@ namespace gUSB_Programmer
                                 // The value -1 means no used word. It stays -1 when every word
                                 // equals blank_value.
                                 ex.PicBuf[BUFID_CODE].i32LastUsedArrayIndex = -1;
-                                for (i = 0; (i < ex.PIC_DeviceInfo.lCodeMemSize) && (i < 0x10000); i++)
+                                for (i = 0; (i < ex.PIC_DeviceInfo.lCodeMemSize) && (i < Defines.PIC_BUF_CODE_SIZE); i++)
                                 {
                                     // The buffer address is the word index times 2. For example,
                                     // word 0x100 is stored at 0x200.
                                     p2.PicBuf_SetBufferWord((uint)i * 2, dwBuffer[i]);
                                     if (dwBuffer[i] != blank_value)
                                     {
-                                        USED = 1;
+                                        USED = Defines.PIC_BUFFER_FLAG_USED;
                                         ex.PicBuf[BUFID_CODE].i32LastUsedArrayIndex = i;
                                     }
                                     else
                                     {
-                                        USED = 0;
+                                        USED = Defines.PIC_BUFFER_FLAG_UNUSED;
                                     }
-                                    // Each word gets a used flag: 1 when it differs from
-                                    // blank_value, 0 otherwise.
+                                    // Each word is flagged used when it differs from
+                                    // blank_value, unused otherwise.
                                     p2.PicBuf_SetMemoryFlags((uint)i * 2, USED);
                                 }
                             }  // program, verify

@@ -150,7 +150,7 @@ namespace gUSB_Programmer
 
             // The panel state and all erased/verified flags are reset first, so they describe only
             // this run.
-            m_iMessagePanelUsage = 1;
+            m_iMessagePanelUsage = Defines.MP_USAGE_BUSY;
             ex.PicPrg_iCodeMemErased = false;
             ex.PicPrg_iCodeMemVerified = false;
             ex.PicPrg_iDataMemErased = false;
@@ -163,23 +163,24 @@ namespace gUSB_Programmer
 
             bool iUseCompleteChipEraseSupported = false;
             // Whole-chip erase also wipes data and configuration memory. It is only chosen when
-            // iProgramWhat is 7, or 5 on a device with no data EEPROM.
-            if((ex.Config.iProgramWhat == 7) ||
-               (ex.Config.iProgramWhat == 5 && ex.PIC_DeviceInfo.lDataEEPROMSizeInByte <= 0))
+            // iProgramWhat selects all three areas, or code and configuration on a device with no
+            // data EEPROM.
+            if((ex.Config.iProgramWhat == Defines.PIC_PROGRAM_ALL) ||
+               (ex.Config.iProgramWhat == (Defines.PIC_PROGRAM_CODE | Defines.PIC_PROGRAM_CONFIG) && ex.PIC_DeviceInfo.lDataEEPROMSizeInByte <= 0))
             {
                 iUseCompleteChipEraseSupported = true;
             }
-            // Also skipped for code memory types other than 1 and for programming algorithms 20
-            // and 21.
+            // Also skipped for code memory other than flash and for the PIC10F and PIC16F7X
+            // programming algorithms.
             if (iUseCompleteChipEraseSupported && 
                 ex.Config.iUseCompleteChipErase &&
-                ex.PIC_DeviceInfo.iCodeMemType == 1 &&
-                ex.PIC_DeviceInfo.wCodeProgAlgo != 20 &&
-                ex.PIC_DeviceInfo.wCodeProgAlgo != 21)
+                ex.PIC_DeviceInfo.iCodeMemType == Defines.PIC_MT_FLASH &&
+                ex.PIC_DeviceInfo.wCodeProgAlgo != Defines.PIC_ALGO_PIC10F &&
+                ex.PIC_DeviceInfo.wCodeProgAlgo != Defines.PIC_ALGO_PIC16F7X)
             {
                 PIC_PRG2 prg = new PIC_PRG2(this.ex, this.progressBar);
                 // A successful whole-chip erase marks all three areas erased.
-                if (prg.PIC_PRG_Erase(135))
+                if (prg.PIC_PRG_Erase(Defines.PIC_ERASE_ALL | Defines.PIC_SAVE_CALIBRATION))
                 {
                     ex.PicPrg_iCodeMemErased = true;
                     ex.PicPrg_iDataMemErased = true;
@@ -187,38 +188,38 @@ namespace gUSB_Programmer
                 }
             }
 
-            if ((ex.Config.iProgramWhat & 1) > 0)
+            if ((ex.Config.iProgramWhat & Defines.PIC_PROGRAM_CODE) > 0)
             {
                 pic_hex.PicBuf_ArrayIndexToTargetAddress(0, 0);
-                pic_hex.PicBuf_ArrayIndexToTargetAddress(0, (UInt32)ex.PicBuf[0].i32LastUsedArrayIndex);
+                pic_hex.PicBuf_ArrayIndexToTargetAddress(0, (UInt32)ex.PicBuf[Defines.PIC_BUF_CODE].i32LastUsedArrayIndex);
 
-                // A negative last index means no code was loaded; the run stops with panel usage
-                // 3.
-                if ((ex.PicBuf[0].i32LastUsedArrayIndex) < 0)
+                // A negative last index means no code was loaded; the run stops with the warning
+                // panel usage.
+                if ((ex.PicBuf[Defines.PIC_BUF_CODE].i32LastUsedArrayIndex) < 0)
                 {
-                    m_iMessagePanelUsage = 3;
+                    m_iMessagePanelUsage = Defines.MP_USAGE_WARNING;
                     return false;
                 }
                 blSuccess = true;
 
                 /* Don't go past the end of code space and delete the configuration words! */
-                if (ex.PicBuf[0].i32LastUsedArrayIndex >= ex.PIC_DeviceInfo.lCodeMemSize)
+                if (ex.PicBuf[Defines.PIC_BUF_CODE].i32LastUsedArrayIndex >= ex.PIC_DeviceInfo.lCodeMemSize)
                 {
                     blSuccess = false;
                     // Words past the device's code memory are dropped by clamping the last index,
                     // e.g. a size of 0x2000 keeps indices 0..0x1FFF.
-                    ex.PicBuf[0].i32LastUsedArrayIndex = ex.PIC_DeviceInfo.lCodeMemSize - 1;
+                    ex.PicBuf[Defines.PIC_BUF_CODE].i32LastUsedArrayIndex = ex.PIC_DeviceInfo.lCodeMemSize - 1;
 
                     blSuccess = true;
                 }
                 if (blSuccess)
                 {
-                    // The code-only erase runs whenever iProgramWhat is not 7, under the same type
-                    // and algorithm limits as the whole-chip erase.
-                    if ((ex.Config.iProgramWhat != 7) && ex.PIC_DeviceInfo.iCodeMemType == 1 && ex.PIC_DeviceInfo.wCodeProgAlgo != 20 && ex.PIC_DeviceInfo.wCodeProgAlgo != 21)
+                    // The code-only erase runs whenever iProgramWhat is not all three areas, under
+                    // the same type and algorithm limits as the whole-chip erase.
+                    if ((ex.Config.iProgramWhat != Defines.PIC_PROGRAM_ALL) && ex.PIC_DeviceInfo.iCodeMemType == Defines.PIC_MT_FLASH && ex.PIC_DeviceInfo.wCodeProgAlgo != Defines.PIC_ALGO_PIC10F && ex.PIC_DeviceInfo.wCodeProgAlgo != Defines.PIC_ALGO_PIC16F7X)
                     {
                         PIC_PRG2 prg = new PIC_PRG2(this.ex, this.progressBar);
-                        if (!prg.PIC_PRG_Erase(129))
+                        if (!prg.PIC_PRG_Erase(Defines.PIC_ERASE_CODE | Defines.PIC_SAVE_CALIBRATION))
                         {
                             ErrorsEncountered++;
                         }
@@ -234,7 +235,7 @@ namespace gUSB_Programmer
                         {
                             PIC18_PRG2 pic18_prg = new PIC18_PRG2(this.progressBar);
                             //Program (This also verifies)
-                            if (!pic18_prg.PIC18F_WriteCodeMemory(0, ex.PicBuf[0].pdwData, (uint)(ex.PicBuf[0].i32LastUsedArrayIndex + 1)))
+                            if (!pic18_prg.PIC18F_WriteCodeMemory(0, ex.PicBuf[Defines.PIC_BUF_CODE].pdwData, (uint)(ex.PicBuf[Defines.PIC_BUF_CODE].i32LastUsedArrayIndex + 1)))
                             {
                                 ErrorsEncountered++;
                             }
@@ -242,8 +243,8 @@ namespace gUSB_Programmer
                     }
                     else if (ex.PIC_DeviceInfo.iBitsPerInstruction == 14)
                     {
-                        // Algorithm 21 is marked verified without writing anything.
-                        if (ex.PIC_DeviceInfo.wCodeProgAlgo == 21)
+                        // The PIC16F7X algorithm is marked verified without writing anything.
+                        if (ex.PIC_DeviceInfo.wCodeProgAlgo == Defines.PIC_ALGO_PIC16F7X)
                         {
                             ex.PicPrg_iCodeMemVerified = true;
                         }
@@ -261,9 +262,9 @@ namespace gUSB_Programmer
                                 // The last index is raised so the write reaches the OSCCAL
                                 // address, e.g. OSCCAL at 0x3FF and last index 0x100 gives 0x400
                                 // words written.
-                                if (ex.PicBuf[0].i32LastUsedArrayIndex < ex.PIC_DeviceInfo.lAddressOscCal)
+                                if (ex.PicBuf[Defines.PIC_BUF_CODE].i32LastUsedArrayIndex < ex.PIC_DeviceInfo.lAddressOscCal)
                                 {
-                                    ex.PicBuf[0].i32LastUsedArrayIndex = ex.PIC_DeviceInfo.lAddressOscCal;
+                                    ex.PicBuf[Defines.PIC_BUF_CODE].i32LastUsedArrayIndex = ex.PIC_DeviceInfo.lAddressOscCal;
                                 }
                             }
 
@@ -271,8 +272,8 @@ namespace gUSB_Programmer
                             // 14 bits of this branch.
                             PIC_PRG2 prg = new PIC_PRG2(this.ex, this.progressBar);
                             //Program (This also verifies)
-                            if (!prg.PIC_PRG_Program(ex.PicBuf[0].pdwData,
-                                                     (int)ex.PicBuf[0].i32LastUsedArrayIndex + 1,
+                            if (!prg.PIC_PRG_Program(ex.PicBuf[Defines.PIC_BUF_CODE].pdwData,
+                                                     (int)ex.PicBuf[Defines.PIC_BUF_CODE].i32LastUsedArrayIndex + 1,
                                                      0x3FFF,
                                                      ex.PIC_DeviceInfo.iCmd_LoadProg,
                                                      ex.PIC_DeviceInfo.iCmd_ReadProg,
@@ -291,44 +292,44 @@ namespace gUSB_Programmer
             }
 
 
-            m_iMessagePanelUsage = 3; 
+            m_iMessagePanelUsage = Defines.MP_USAGE_WARNING; 
             return ErrorsEncountered == 0;
         }
 
         /// <summary>
-        /// When the LOCAL_ID buffer 3 holds data beyond index 0, it is shown after the code. Code
-        /// rows are then limited to those with loaded words. Otherwise every row of code memory is
-        /// shown.
+        /// When the LOCAL_ID range, buffer PIC_BUF_EXEC, holds data beyond index 0, it is shown
+        /// after the code. Code rows are then limited to those with loaded words. Otherwise every
+        /// row of code memory is shown.
         /// </summary>
         private void UpdateCodeMemDisplay()
         {
             ex.m_update_code_mem_display = false;
 
             /* we prefer to show also the uploaded user range (LOCAL_ID), if any. */
-            if (ex.PicBuf[3].dwMaxSize != 0 && ex.PicBuf[3].i32LastUsedArrayIndex > 0)
+            if (ex.PicBuf[Defines.PIC_BUF_EXEC].dwMaxSize != 0 && ex.PicBuf[Defines.PIC_BUF_EXEC].i32LastUsedArrayIndex > 0)
             {
-                if ((ex.PicBuf[0].i32LastUsedArrayIndex) >= 0)
+                if ((ex.PicBuf[Defines.PIC_BUF_CODE].i32LastUsedArrayIndex) >= 0)
                 {
-                    UpdateCodeMemRange(0, ex.PIC_DeviceInfo.lCodeMemSize, 0);
+                    UpdateCodeMemRange(Defines.PIC_BUF_CODE, ex.PIC_DeviceInfo.lCodeMemSize, Defines.UCM_SHOW_USED_LOCATIONS_ONLY);
                 }
-                UpdateCodeMemRange(3, ex.PicBuf[3].i32LastUsedArrayIndex + 1, 1);
+                UpdateCodeMemRange(Defines.PIC_BUF_EXEC, ex.PicBuf[Defines.PIC_BUF_EXEC].i32LastUsedArrayIndex + 1, Defines.UCM_SHOW_ALL_LOCATIONS);
             }
             else
             {
-                UpdateCodeMemRange(0, ex.PIC_DeviceInfo.lCodeMemSize, 1);//unit=word
+                UpdateCodeMemRange(Defines.PIC_BUF_CODE, ex.PIC_DeviceInfo.lCodeMemSize, Defines.UCM_SHOW_ALL_LOCATIONS);//unit=word
             }
         }
 
         /// <summary>
         /// Writes rows of 8 locations: address, hex values, then printable characters. A row with
-        /// no location flagged as loaded (flag bit 0) is skipped unless bit 0 of iUCMoptions is
-        /// set.
+        /// no location flagged as loaded (PIC_BUFFER_FLAG_USED) is skipped unless iUCMoptions is
+        /// UCM_SHOW_ALL_LOCATIONS.
         /// </summary>
         private unsafe void UpdateCodeMemRange(int iWhichMemory, long i32NLocations, int iUCMoptions)
         {
             int iBytesInRow, x;
             int iPrintedLines = 0;
-            int iNBytes = 8, i = 0;
+            int iNBytes = Defines.PIC_HEX_WORDS_PER_HEX_DUMP, i = 0;
             long iAddr;
             UInt16 u16RangeFlag;
             UInt16 u16RangeFlagOld = 0xffff;
@@ -359,13 +360,13 @@ namespace gUSB_Programmer
 
                     for (iBytesInRow = 0; ((iBytesInRow < iNBytes) && ((iAddr + iBytesInRow) < i32NLocations)); iBytesInRow++)
                     {
-                        if ((ex.PicBuf[iWhichMemory].pwFlags[iAddr + iBytesInRow] & 1) > 0)
+                        if ((ex.PicBuf[iWhichMemory].pwFlags[iAddr + iBytesInRow] & Defines.PIC_BUFFER_FLAG_USED) > 0)
                         {
                             x++;
-                            u16RangeFlag |= 1;
+                            u16RangeFlag |= Defines.PIC_BUFFER_FLAG_USED;
                         }
                     }
-                    if (x > 0 || ((iUCMoptions & 1) > 0))
+                    if (x > 0 || ((iUCMoptions & Defines.UCM_SHOW_ALL_LOCATIONS) > 0))
                     {
                         uint uiTargetAddress = pic_hex.PicBuf_ArrayIndexToTargetAddress(iWhichMemory, (UInt32)iAddr);
 
@@ -384,7 +385,7 @@ namespace gUSB_Programmer
 
                             if (((iAddr + iBytesInRow) == ex.PIC_DeviceInfo.lAddressOscCal))
                             {
-                                u16RangeFlag |= 16; /* Oscillator calibration word */
+                                u16RangeFlag |= Defines.PIC_BUFFER_FLAG_SPECIAL; /* Oscillator calibration word */
                             }
                             if (u16RangeFlagOld != u16RangeFlag)
                             {
@@ -476,7 +477,7 @@ namespace gUSB_Programmer
             }
 
             ex.m_update_data_mem_display = false;
-            iNBytes = 8;
+            iNBytes = Defines.PIC_HEX_WORDS_PER_HEX_DUMP;
 
             System.IO.BinaryWriter memStream = new System.IO.BinaryWriter(new System.IO.MemoryStream());
 
@@ -484,19 +485,19 @@ namespace gUSB_Programmer
             {
                 for (iAddr = 0, iPrintedLines = 0; iAddr < iMaxAddress; iPrintedLines++)
                 {
-                    // The hex and ASCII columns are filled only while the address is below 4096
-                    // and below the EEPROM size. Rows beyond that show only the address.
-                    addr32 = pic_hex.PicBuf_ArrayIndexToTargetAddress(1, (UInt32)iAddr);
+                    // The hex and ASCII columns are filled only while the address is below the
+                    // data buffer size and below the EEPROM size. Rows beyond that show only the address.
+                    addr32 = pic_hex.PicBuf_ArrayIndexToTargetAddress(Defines.PIC_BUF_DATA, (UInt32)iAddr);
 
                     /* ------------------------ range flags stuff ------------------------ */
 
                     u16RangeFlag = 0;
                     for (j = 0; j < iNBytes && iAddr < iMaxAddress; j++)
                     {
-                        if ((ex.PicBuf[1].pwFlags[(iAddr + j)] & 1) > 0)
+                        if ((ex.PicBuf[Defines.PIC_BUF_DATA].pwFlags[(iAddr + j)] & Defines.PIC_BUFFER_FLAG_USED) > 0)
                         {
                             x++;
-                            u16RangeFlag |= 1;
+                            u16RangeFlag |= Defines.PIC_BUFFER_FLAG_USED;
                         }
                     }
                     if (u16RangeFlagOld != u16RangeFlag)
@@ -509,10 +510,10 @@ namespace gUSB_Programmer
                     memStream.Write(Conversion.UIntToHex_chars(addr32, 3));
                     memStream.Write(' ');
 
-                    for (j = 0; j < iNBytes && ((iAddr < 4096) && (iAddr < ex.PIC_DeviceInfo.lDataEEPROMSizeInByte)); j++)
+                    for (j = 0; j < iNBytes && ((iAddr < Defines.PIC_BUF_DATA_SIZE) && (iAddr < ex.PIC_DeviceInfo.lDataEEPROMSizeInByte)); j++)
                     {
-                        ui32PicData = (ex.PicBuf[1].pdwData[iAddr + j]);
-                        u16RangeFlag = (ex.PicBuf[1].pwFlags[iAddr + j]);
+                        ui32PicData = (ex.PicBuf[Defines.PIC_BUF_DATA].pdwData[iAddr + j]);
+                        u16RangeFlag = (ex.PicBuf[Defines.PIC_BUF_DATA].pwFlags[iAddr + j]);
                         if (u16RangeFlagOld != u16RangeFlag)
                         {
                             u16RangeFlagOld = u16RangeFlag;
@@ -528,9 +529,9 @@ namespace gUSB_Programmer
                     memStream.Write(' ');
 
 
-                    for (j = 0; j < iNBytes && ((iAddr < 4096) && (iAddr < ex.PIC_DeviceInfo.lDataEEPROMSizeInByte)); j++)
+                    for (j = 0; j < iNBytes && ((iAddr < Defines.PIC_BUF_DATA_SIZE) && (iAddr < ex.PIC_DeviceInfo.lDataEEPROMSizeInByte)); j++)
                     {
-                        uc = (byte)(ex.PicBuf[1].pdwData[iAddr + j]);
+                        uc = (byte)(ex.PicBuf[Defines.PIC_BUF_DATA].pdwData[iAddr + j]);
 
 
                         memStream.Write(Conversion.ByteToPrint_chars(uc));
@@ -552,8 +553,9 @@ namespace gUSB_Programmer
         }
 
         /// <summary>
-        /// Configuration locations 0..7 get their address label at grpSetting.Controls[3 + i] and
-        /// their value at Controls[11 + i]. The group box's control order must match this.
+        /// Configuration locations 0..7 get their address label at
+        /// grpSetting.Controls[INDEX_OF_LABEL_ADDRESS_MY + i] and their value at
+        /// Controls[INDEX_OF_LABEL_CONFIG_MY + i]. The group box's control order must match this.
         /// </summary>
         public unsafe void UpdateIdAndConfMemDisplay()
         {
@@ -592,7 +594,7 @@ namespace gUSB_Programmer
                     text = act_addr.ToString();
                     if (i < 8)
                     {
-                        grpSetting.Controls[3 + i].Text = Conversion.UIntToHex(act_addr, 3) + " :";
+                        grpSetting.Controls[Defines.INDEX_OF_LABEL_ADDRESS_MY + i].Text = Conversion.UIntToHex(act_addr, 3) + " :";
                     }
                     if (!dev.PicDev_IsConfigMemLocationValid(act_addr))
                     {
@@ -603,7 +605,7 @@ namespace gUSB_Programmer
                         text = ui32PicWord.ToString();
                         if (i < 8)
                         {
-                            grpSetting.Controls[11 + i].Text = Conversion.UIntToHex(ui32PicWord, 2);
+                            grpSetting.Controls[Defines.INDEX_OF_LABEL_CONFIG_MY + i].Text = Conversion.UIntToHex(ui32PicWord, 2);
                         }
 
                         iGroupbox++;
