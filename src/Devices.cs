@@ -48,17 +48,17 @@ namespace gUSB_Programmer
 
 		public int PicDev_GetConfMemSize()
 		{
-			int num = 0;
+			int iSize = 0;
 			// The result is one past the highest set bit, not the count of set bits. Example: a
 			// mask of 0x25 (bits 0, 2 and 5) gives 6.
 			for (int i = 0; i <= 31; i++)
 			{
 				if (((ulong)ex.PIC_DeviceInfo.dwConfMemUsedLocations0 & (ulong)(1L << (int)i)) != 0UL)
 				{
-					num = i + 1;
+					iSize = i + 1;
 				}
 			}
-			return num;
+			return iSize;
 		}
                 
 		public uint PicDev_GetVerifyMaskForAddress(uint dwTargetAddress)
@@ -158,17 +158,17 @@ namespace gUSB_Programmer
 			// The subtraction is done in uint, so an address below lConfMemBase wraps to a large
 			// value instead of going negative; such addresses then fall through to the second
 			// bitmap check and are rejected there.
-			long num = (long)(dwCfgMemAddress - this.ex.PIC_DeviceInfo.lConfMemBase);
+			long lIndex = (long)(dwCfgMemAddress - this.ex.PIC_DeviceInfo.lConfMemBase);
 			
 			// On 16- and 24-bit cores each configuration location spans two address units, so the
 			// byte offset is halved to get a bit index. Example: base + 6 gives bit 3.
 			if ((int)this.ex.PIC_DeviceInfo.iBitsPerInstruction == 24 || (int)this.ex.PIC_DeviceInfo.iBitsPerInstruction == 16)
 			{
-				num /= 2L;
+				lIndex /= 2L;
 			}
-			if (num >= 0L && num <= 31L)
+			if (lIndex >= 0L && lIndex <= 31L)
 			{
-				if (((int)this.ex.PIC_DeviceInfo.dwConfMemUsedLocations0 & (1 << (int)num)) != 0)
+				if (((int)this.ex.PIC_DeviceInfo.dwConfMemUsedLocations0 & (1 << (int)lIndex)) != 0)
 				{
 					result = true;
 				}
@@ -177,8 +177,8 @@ namespace gUSB_Programmer
 			{
 				// Offsets 32 to 63 are looked up in dwConfMemUsedLocations2; anything outside 0 to
 				// 63 is reported invalid.
-				num -= 32L;
-				if (num >= 0L && num <= 31L && ((int)this.ex.PIC_DeviceInfo.dwConfMemUsedLocations2 & (1 << (int)num)) != 0)
+				lIndex -= 32L;
+				if (lIndex >= 0L && lIndex <= 31L && ((int)this.ex.PIC_DeviceInfo.dwConfMemUsedLocations2 & (1 << (int)lIndex)) != 0)
 				{
 					result = true;
 				}

@@ -72,10 +72,10 @@ public partial class GTP_USB
 	/// </summary>
 	private unsafe void SendPacket(byte* SendData, uint SendLength)
 	{
-		uint num = 1000u;
+		uint dwMilliseconds = 1000u;
 		this.OpenPipes();
-		uint num2 = 0u;
-		_MPUSBWrite(this.myOutPipe, (void*)SendData, SendLength, &num2, num);
+		uint dwLength = 0u;
+		_MPUSBWrite(this.myOutPipe, (void*)SendData, SendLength, &dwLength, dwMilliseconds);
 		this.ClosePipes();
 	}
                 
@@ -85,10 +85,10 @@ public partial class GTP_USB
 	/// </summary>
 	public unsafe void ReceivePacket(byte* ReceiveData, uint* ReceiveLength)
 	{
-		uint num = 1000u;
-		uint num2 = *ReceiveLength;
+		uint dwMilliseconds = 1000u;
+		uint dwLen = *ReceiveLength;
 		this.OpenPipes();
-		_MPUSBRead(this.myInPipe, (void*)ReceiveData, num2, ReceiveLength, num);
+		_MPUSBRead(this.myInPipe, (void*)ReceiveData, dwLen, ReceiveLength, dwMilliseconds);
 		this.ClosePipes();
 	}
 	
@@ -97,60 +97,60 @@ public partial class GTP_USB
 	/// </summary>
 	private unsafe void ReceivePacketInt(uint* ReceiveData, uint* ReceiveLength)
 	{
-		uint num = 500u;
-		uint num2 = *ReceiveLength;
+		uint dwMilliseconds = 500u;
+		uint dwLen = *ReceiveLength;
 		this.OpenPipes();
-		_MPUSBReadInt(this.myInPipe, ReceiveData, num2, ReceiveLength, num);
+		_MPUSBReadInt(this.myInPipe, ReceiveData, dwLen, ReceiveLength, dwMilliseconds);
 		this.ClosePipes();
 	}
                 
-	public void testProcess(ProgressBar abc, RichTextBox txt)
+	public void testProcess(ProgressBar progressBar, RichTextBox richTextBox)
 	{
-		abc.Value = 10;
-		txt.AppendText(Environment.NewLine + "asfasgsdg");
+		progressBar.Value = 10;
+		richTextBox.AppendText(Environment.NewLine + "asfasgsdg");
 		MessageBox.Show("1");
-		abc.Value += 10;
-		txt.AppendText(Environment.NewLine + "asfasgsdg");
+		progressBar.Value += 10;
+		richTextBox.AppendText(Environment.NewLine + "asfasgsdg");
 		MessageBox.Show("2");
-		abc.Value += 10;
-		txt.AppendText(Environment.NewLine + "asfasgsdg");
+		progressBar.Value += 10;
+		richTextBox.AppendText(Environment.NewLine + "asfasgsdg");
 		MessageBox.Show("4");
-		txt.AppendText(Environment.NewLine + "asfasgsdg");
-		abc.Value += 10;
+		richTextBox.AppendText(Environment.NewLine + "asfasgsdg");
+		progressBar.Value += 10;
 	}
 
     /// <summary>
     /// The target string is compared exactly and case-sensitively. Any other value does nothing.
     /// </summary>
-    internal void updateFirmware(string p, ToolStripProgressBar progressBar, RichTextBox richTextBox)
+    internal void updateFirmware(string part, ToolStripProgressBar progressBar, RichTextBox richTextBox)
     {
-        if (p.Equals("PIC"))
+        if (part.Equals("PIC"))
         {
             updateFirmwarePIC(progressBar, richTextBox);
         }
-        if (p.Equals("AVR"))
+        if (part.Equals("AVR"))
         {
             updateFirmwareAVR(progressBar, richTextBox);
         }
     }
 
-    internal void updateFirmwareBODY2(string p, ToolStripProgressBar progressBar, RichTextBox richTextBox)
+    internal void updateFirmwareBODY2(string part, ToolStripProgressBar progressBar, RichTextBox richTextBox)
     {
-        if (p.Equals("PIC"))
+        if (part.Equals("PIC"))
         {
             updateFirmwareBODY_PIC2(progressBar, richTextBox);
         }
     }
 
-    internal void updateFirmwareBOOT(string p, ToolStripProgressBar toolStripProgressBar, RichTextBox richTextBox)
+    internal void updateFirmwareBOOT(string part, ToolStripProgressBar progressBar, RichTextBox richTextBox)
     {
-        if (p.Equals("SEC"))
+        if (part.Equals("SEC"))
         {
-            updateFirmwareBOOT_SEC(toolStripProgressBar, richTextBox);
+            updateFirmwareBOOT_SEC(progressBar, richTextBox);
         }
-        if (p.Equals("PRI"))
+        if (part.Equals("PRI"))
         {
-            updateFirmwareBOOT_PRI(toolStripProgressBar, richTextBox);
+            updateFirmwareBOOT_PRI(progressBar, richTextBox);
         }
     }
 }

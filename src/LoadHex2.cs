@@ -25,15 +25,15 @@ namespace gUSB_Programmer
         {
             string line;
             int ls;
-            uint cnt, offset, identify;
+            uint cnt, offset, record_type;
             byte sum, data;
-            byte userData = 0;
+            byte end_record_seen = 0;
             int ub_off = 0;
             int i;
 
             UInt64 ui64AddrSet = 0;
             UInt64 ui64AddrSetBase = 0;
-            long ei386 = 0;
+            long first_bad_line = 0;
             long line_number = 1;
 
             line_number = 1;
@@ -55,7 +55,7 @@ namespace gUSB_Programmer
                 {
                     cnt = Hex_ParseHexNumber(line, 1, 2);
                     offset = Hex_ParseHexNumber(line, 3, 4);
-                    identify = Hex_ParseHexNumber(line, 7, 2);
+                    record_type = Hex_ParseHexNumber(line, 7, 2);
                     sum = 0;
                     // Sums count, both address bytes, type, data and checksum: cnt + 5 bytes. A
                     // valid record sums to 0 mod 256, e.g. ":00000001FF" gives
@@ -66,7 +66,7 @@ namespace gUSB_Programmer
                     }
                     if (sum == 0)
                     {/* check means adding all number bytes */
-                        switch (identify)
+                        switch (record_type)
                         {
                             case 0x05://non standard end address and as long as it is zero its the base not the address
                                 //Ignore it
@@ -88,7 +88,7 @@ namespace gUSB_Programmer
                                 break;
 
                             case 0x01:/* end record */
-                                userData = 1;
+                                end_record_seen = 1;
                                 break;
 
                             case 0x02:/* paging 8086 extension */
@@ -96,9 +96,9 @@ namespace gUSB_Programmer
                                 // is recorded as the first error and the base is kept.
                                 if (cnt != 2)
                                 {
-                                    if (ei386 == 0)
+                                    if (first_bad_line == 0)
                                     {
-                                        ei386 = line_number;
+                                        first_bad_line = line_number;
                                     }
                                     break;//EXIT
                                 }
@@ -111,9 +111,9 @@ namespace gUSB_Programmer
                             case 0x04:/* extend linear address record */
                                 if (cnt != 2)
                                 {
-                                    if (ei386 == 0)
+                                    if (first_bad_line == 0)
                                     {
-                                        ei386 = line_number;
+                                        first_bad_line = line_number;
                                     }
                                     break;//EXIT
                                 }
@@ -129,9 +129,9 @@ namespace gUSB_Programmer
                     }
                     else
                     {/* check failed */
-                        if (ei386 == 0)
+                        if (first_bad_line == 0)
                         {
-                            ei386 = line_number;
+                            first_bad_line = line_number;
                         }
                     }
                 }
@@ -139,12 +139,12 @@ namespace gUSB_Programmer
             }
             sr.Close();
 
-            if (ei386 == 0 && userData == 0)
+            if (first_bad_line == 0 && end_record_seen == 0)
             {
-                ei386 = line_number;
+                first_bad_line = line_number;
             }
 
-            return ei386;
+            return first_bad_line;
         }
 
         /// <summary>

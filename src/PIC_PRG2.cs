@@ -11,12 +11,6 @@ namespace gUSB_Programmer
     /// </summary>
     class PIC_PRG2
     {
-        const int BUFID_CODE = 0;
-        const int BUFID_EEPROM = 1;
-        const int BUFID_CONFIG = 2;
-        const int BUFID_BITBAND = 3;
-        const int BUFID_EEPROM16 = 4;
-        const int BUFID_IDLOC = 5;
         /// <summary>
         /// This is a bit flag tested against iEraseOptions with a bitwise AND, so it can be
         /// combined with other option bits.
@@ -94,52 +88,52 @@ namespace gUSB_Programmer
             // now the information in the DeviceInfo can be used to
             // setup the buffers that reflect one configuration bit
             // in codememory, eeprom memory, special function registers, bitband memory, etc.
-            ex.PicBuf[BUFID_CODE].iBitsPerElement = ex.PIC_DeviceInfo.iBitsPerInstruction;
+            ex.PicBuf[Defines.PIC_BUF_CODE].iBitsPerElement = ex.PIC_DeviceInfo.iBitsPerInstruction;
             // The base values are long. A base of -1 cast to uint becomes 0xFFFFFFFF.
-            ex.PicBuf[BUFID_EEPROM].dwAddressOffset = (uint)ex.PIC_DeviceInfo.lDataMemBase;
-            ex.PicBuf[BUFID_EEPROM].dwAddressFactor = 1;
-            ex.PicBuf[BUFID_EEPROM].iBitsPerElement = 8;
-            ex.PicBuf[BUFID_CONFIG].dwAddressOffset = (uint)ex.PIC_DeviceInfo.lConfMemBase;
-            ex.PicBuf[BUFID_CONFIG].dwAddressFactor = 2;
-            ex.PicBuf[BUFID_CONFIG].iBitsPerElement = 16;
-            ex.PicBuf[BUFID_BITBAND].dwAddressOffset = 0x0080_0000;
-            ex.PicBuf[BUFID_BITBAND].dwAddressFactor = 2;
-            ex.PicBuf[BUFID_BITBAND].iBitsPerElement = ex.PIC_DeviceInfo.iBitsPerInstruction;
-            ex.PicBuf[BUFID_EEPROM16].dwAddressOffset = (uint)ex.PIC_DeviceInfo.lIdMemBase;
-            ex.PicBuf[BUFID_EEPROM16].dwAddressFactor = 2;
-            ex.PicBuf[BUFID_EEPROM16].iBitsPerElement = 16;
-            ex.PicBuf[BUFID_IDLOC].dwAddressOffset = (uint)ex.PIC_DeviceInfo.lDeviceIdAddr;
-            ex.PicBuf[BUFID_IDLOC].dwAddressFactor = 2;
-            ex.PicBuf[BUFID_IDLOC].iBitsPerElement = 16;
+            ex.PicBuf[Defines.PIC_BUF_DATA].dwAddressOffset = (uint)ex.PIC_DeviceInfo.lDataMemBase;
+            ex.PicBuf[Defines.PIC_BUF_DATA].dwAddressFactor = 1;
+            ex.PicBuf[Defines.PIC_BUF_DATA].iBitsPerElement = 8;
+            ex.PicBuf[Defines.PIC_BUF_CONFIG].dwAddressOffset = (uint)ex.PIC_DeviceInfo.lConfMemBase;
+            ex.PicBuf[Defines.PIC_BUF_CONFIG].dwAddressFactor = 2;
+            ex.PicBuf[Defines.PIC_BUF_CONFIG].iBitsPerElement = 16;
+            ex.PicBuf[Defines.PIC_BUF_EXEC].dwAddressOffset = 0x0080_0000;
+            ex.PicBuf[Defines.PIC_BUF_EXEC].dwAddressFactor = 2;
+            ex.PicBuf[Defines.PIC_BUF_EXEC].iBitsPerElement = ex.PIC_DeviceInfo.iBitsPerInstruction;
+            ex.PicBuf[Defines.PIC_BUF_ID_LOCATIONS].dwAddressOffset = (uint)ex.PIC_DeviceInfo.lIdMemBase;
+            ex.PicBuf[Defines.PIC_BUF_ID_LOCATIONS].dwAddressFactor = 2;
+            ex.PicBuf[Defines.PIC_BUF_ID_LOCATIONS].iBitsPerElement = 16;
+            ex.PicBuf[Defines.PIC_BUF_DEVICE_ID].dwAddressOffset = (uint)ex.PIC_DeviceInfo.lDeviceIdAddr;
+            ex.PicBuf[Defines.PIC_BUF_DEVICE_ID].dwAddressFactor = 2;
+            ex.PicBuf[Defines.PIC_BUF_DEVICE_ID].iBitsPerElement = 16;
             // set the address shift factor
             if (ex.PIC_DeviceInfo.iBitsPerInstruction >= 24)
             {  // dsPIC
-                ex.PicBuf[BUFID_CODE].dwAddressOffset = 0x0000_0000;
-                ex.PicBuf[BUFID_CODE].dwAddressFactor = 2;
-                ex.PicBuf[BUFID_BITBAND].dwAddressOffset = 0x0080_0000;  // BitBand with LAT
-                ex.PicBuf[BUFID_BITBAND].dwAddressFactor = 2;
+                ex.PicBuf[Defines.PIC_BUF_CODE].dwAddressOffset = 0x0000_0000;
+                ex.PicBuf[Defines.PIC_BUF_CODE].dwAddressFactor = 2;
+                ex.PicBuf[Defines.PIC_BUF_EXEC].dwAddressOffset = 0x0080_0000;  // executive memory
+                ex.PicBuf[Defines.PIC_BUF_EXEC].dwAddressFactor = 2;
             }
             else
             if (ex.PIC_DeviceInfo.iBitsPerInstruction >= 16)
             {  // 18Fxxxx
-                ex.PicBuf[BUFID_CODE].dwAddressOffset = 0x0000_0000;
-                ex.PicBuf[BUFID_CODE].dwAddressFactor = 2;
+                ex.PicBuf[Defines.PIC_BUF_CODE].dwAddressOffset = 0x0000_0000;
+                ex.PicBuf[Defines.PIC_BUF_CODE].dwAddressFactor = 2;
             }
             else
             {  // 12 or 14 bits, 16F...
-                ex.PicBuf[BUFID_CODE].dwAddressOffset = 0x0000_0000;
-                ex.PicBuf[BUFID_CODE].dwAddressFactor = 1;
-                ex.PicBuf[BUFID_EEPROM].dwAddressFactor = 1;
-                ex.PicBuf[BUFID_CONFIG].dwAddressFactor = 1;
-                ex.PicBuf[BUFID_EEPROM16].dwAddressFactor = 1;
-                ex.PicBuf[BUFID_IDLOC].dwAddressFactor = 1;
+                ex.PicBuf[Defines.PIC_BUF_CODE].dwAddressOffset = 0x0000_0000;
+                ex.PicBuf[Defines.PIC_BUF_CODE].dwAddressFactor = 1;
+                ex.PicBuf[Defines.PIC_BUF_DATA].dwAddressFactor = 1;
+                ex.PicBuf[Defines.PIC_BUF_CONFIG].dwAddressFactor = 1;
+                ex.PicBuf[Defines.PIC_BUF_ID_LOCATIONS].dwAddressFactor = 1;
+                ex.PicBuf[Defines.PIC_BUF_DEVICE_ID].dwAddressFactor = 1;
             }
             // ..now for 18Fxxxx
             if ( (ex.PIC_DeviceInfo.sz40DeviceName[3] == '1') &&
                 (ex.PIC_DeviceInfo.sz40DeviceName[4] == '8') )
             {
                 // PIC18F... family
-                uint DevID, dwRowSize, dwEraseSize;
+                uint dwFamily, dwRowSize, dwEraseSize;
                 // strip all alphabetical values
                 int suffixPos = ex.PIC_DeviceInfo.sz40DeviceName.Length - 1;
                 // The loop walks back while the character before suffixPos is a digit, so it stops
@@ -148,64 +142,64 @@ namespace gUSB_Programmer
                 // name must end in a digit or int.Parse throws FormatException.
                 while (suffixPos > 0 && Char.IsDigit(ex.PIC_DeviceInfo.sz40DeviceName, suffixPos - 1))
                     suffixPos--;
-                var InstructionCodeDeviceID = int.Parse(ex.PIC_DeviceInfo.sz40DeviceName.Substring(suffixPos));
+                var iDeviceNumber = int.Parse(ex.PIC_DeviceInfo.sz40DeviceName.Substring(suffixPos));
                 // prepare some default latch size and row size
-                if (InstructionCodeDeviceID <= 999)
+                if (iDeviceNumber <= 999)
                 {  // 18F1234, 18LF1234
-                    DevID = Defines.PIC18_FAMILY_458;
+                    dwFamily = Defines.PIC18_FAMILY_458;
                     dwRowSize = 0x8;
                     dwEraseSize = 0x40;
                 }
                 else
                 {
                     switch (ex.PIC_DeviceInfo.lCodeMemWriteLatchSize) {
-                        case 32: DevID = Defines.PIC18_FAMILY_4550; dwRowSize = 0x20; dwEraseSize = 0x40; break;
-                        case 64: DevID = Defines.PIC18_FAMILY_4680; dwRowSize = 0x40; dwEraseSize = 0x40; break;
-                        default: DevID = Defines.PIC18_FAMILY_4580; dwRowSize = 0x08; dwEraseSize = 0x40;
+                        case 32: dwFamily = Defines.PIC18_FAMILY_4550; dwRowSize = 0x20; dwEraseSize = 0x40; break;
+                        case 64: dwFamily = Defines.PIC18_FAMILY_4680; dwRowSize = 0x40; dwEraseSize = 0x40; break;
+                        default: dwFamily = Defines.PIC18_FAMILY_4580; dwRowSize = 0x08; dwEraseSize = 0x40;
                             break;
                     }
                 }
                 // fix odd limitations in Microchip's datasheets about default write 
                 // buffer latches and row sizes
-                if ((InstructionCodeDeviceID == 2410) ||
-                    (InstructionCodeDeviceID == 2510) ||
-                    (InstructionCodeDeviceID == 4410) ||
-                    (InstructionCodeDeviceID == 4510) ||
-                    (InstructionCodeDeviceID == 2420) ||
-                    (InstructionCodeDeviceID == 2520) ||
-                    (InstructionCodeDeviceID == 4420) ||
-                    (InstructionCodeDeviceID == 4520) ||
-                    (InstructionCodeDeviceID == 2480) ||  //industrial and extended
-                    (InstructionCodeDeviceID == 2580) ||
-                    (InstructionCodeDeviceID == 4480) ||
-                    (InstructionCodeDeviceID == 4580) )
+                if ((iDeviceNumber == 2410) ||
+                    (iDeviceNumber == 2510) ||
+                    (iDeviceNumber == 4410) ||
+                    (iDeviceNumber == 4510) ||
+                    (iDeviceNumber == 2420) ||
+                    (iDeviceNumber == 2520) ||
+                    (iDeviceNumber == 4420) ||
+                    (iDeviceNumber == 4520) ||
+                    (iDeviceNumber == 2480) ||  //industrial and extended
+                    (iDeviceNumber == 2580) ||
+                    (iDeviceNumber == 4480) ||
+                    (iDeviceNumber == 4580) )
                 {  // 8 words write buffer and 64 words block erase
-                    DevID = Defines.PIC18_FAMILY_4580;
+                    dwFamily = Defines.PIC18_FAMILY_4580;
                     dwRowSize = 0x8;
                     dwEraseSize = 0x40;
                 }
-                if ((InstructionCodeDeviceID == 2455) ||
-                    (InstructionCodeDeviceID == 2550) ||
-                    (InstructionCodeDeviceID == 4455) ||
-                    (InstructionCodeDeviceID == 4550))
+                if ((iDeviceNumber == 2455) ||
+                    (iDeviceNumber == 2550) ||
+                    (iDeviceNumber == 4455) ||
+                    (iDeviceNumber == 4550))
                 {  // 32 words write buffer and 64 words block erase
-                    DevID = Defines.PIC18_FAMILY_4550;
+                    dwFamily = Defines.PIC18_FAMILY_4550;
                     dwRowSize = 0x20;
                     dwEraseSize = 0x40;
                 }
-                if ((InstructionCodeDeviceID == 2515) ||
-                    (InstructionCodeDeviceID == 2610) ||
-                    (InstructionCodeDeviceID == 4515) ||
-                    (InstructionCodeDeviceID == 4610) ||
-                    (InstructionCodeDeviceID == 2525) ||
-                    (InstructionCodeDeviceID == 2620) ||
-                    (InstructionCodeDeviceID == 2680) ||
-                    (InstructionCodeDeviceID == 4280) ||
-                    (InstructionCodeDeviceID == 4585) ||
-                    (InstructionCodeDeviceID == 4680) ||
-                    (InstructionCodeDeviceID == 2585) )
+                if ((iDeviceNumber == 2515) ||
+                    (iDeviceNumber == 2610) ||
+                    (iDeviceNumber == 4515) ||
+                    (iDeviceNumber == 4610) ||
+                    (iDeviceNumber == 2525) ||
+                    (iDeviceNumber == 2620) ||
+                    (iDeviceNumber == 2680) ||
+                    (iDeviceNumber == 4280) ||
+                    (iDeviceNumber == 4585) ||
+                    (iDeviceNumber == 4680) ||
+                    (iDeviceNumber == 2585) )
                 {  // 64 words write buffer and 64 words block erase
-                    DevID = Defines.PIC18_FAMILY_4680;
+                    dwFamily = Defines.PIC18_FAMILY_4680;
                     dwRowSize = 0x40;
                     dwEraseSize = 0x40;
                 }
@@ -216,7 +210,7 @@ namespace gUSB_Programmer
                     dwEraseSize = ex.PIC_DeviceInfo.lCodeMemEraseLatchSize;
                 // Both sizes are halved with integer division before being passed on. For example,
                 // a latch of 64 gives 32, and a latch of 9 gives 4.
-                pic18_prg.PIC18F_SetDeviceFamily(DevID, dwRowSize / 2, dwEraseSize / 2);
+                pic18_prg.PIC18F_SetDeviceFamily(dwFamily, dwRowSize / 2, dwEraseSize / 2);
             }
             return r;
         }
@@ -229,7 +223,7 @@ namespace gUSB_Programmer
         {
             int code32len;  // value to test for blank space
             long i;
-            ushort USED;
+            ushort wFlags;
             bool r = true;
             bool fIsNonBlank = false;
             uint[] CODE32 = new uint[32];
@@ -242,8 +236,8 @@ namespace gUSB_Programmer
             int iSpecialFuncRegister_Used = 0;
             uint ConfigWordAddress;
             long lstart;
-            var p2 = new PIC_HEX2(ex);
-            var d = new Devices(ex);
+            var pic_hex = new PIC_HEX2(ex);
+            var dev = new Devices(ex);
             if (ex.PIC_DeviceInfo.iBitsPerInstruction != 12)
             {  // dsPIC or 18Fxxxx
                 if ((ex.PIC_DeviceInfo.iBitsPerInstruction == 24) || (ex.PIC_DeviceInfo.iBitsPerInstruction == 16))
@@ -268,18 +262,18 @@ namespace gUSB_Programmer
                     if ((ex.PIC_DeviceInfo.lDeviceIdAddr != 0) && (ex.PIC_DeviceInfo.lDeviceIdAddr != -1))
                     {  // 18F: offset is device dependend eg 200000h
                         for (i = 0; i < code32len; i++)
-                            p2.PicBuf_SetBufferWord((uint)ex.PIC_DeviceInfo.lDeviceIdAddr + 2 * i, CODE32[i]);
+                            pic_hex.PicBuf_SetBufferWord((uint)ex.PIC_DeviceInfo.lDeviceIdAddr + 2 * i, CODE32[i]);
                     }
                     // Config words
                     if ((ex.PIC_DeviceInfo.lConfMemBase != 0) && (ex.PIC_DeviceInfo.lConfMemBase != -1))
                     {
-                        lstart = d.PicDev_GetConfMemSize();
+                        lstart = dev.PicDev_GetConfMemSize();
                         if (lstart > 0)
                         {  // dsPIC Bootsize
                             for (i = 0; i < lstart; i++)
                             {
                                 ConfigWordAddress = (uint)ex.PIC_DeviceInfo.lConfMemBase + 2 * (uint)i;
-                                d.PicDev_GetVerifyMaskForAddress(ConfigWordAddress);
+                                dev.PicDev_GetVerifyMaskForAddress(ConfigWordAddress);
                                 fIsNonBlank = true;
                             }
                         }
@@ -293,10 +287,10 @@ namespace gUSB_Programmer
                         }
                         if (!blank_check_only)
                         {
-                            ex.PicBuf[BUFID_EEPROM].i32LastUsedArrayIndex = -1;
+                            ex.PicBuf[Defines.PIC_BUF_DATA].i32LastUsedArrayIndex = -1;
                             for (i = 0; i < ex.PIC_DeviceInfo.lDataEEPROMSizeInByte; i++)
                             {
-                                ex.PicBuf[BUFID_EEPROM].i32LastUsedArrayIndex = i;
+                                ex.PicBuf[Defines.PIC_BUF_DATA].i32LastUsedArrayIndex = i;
                             }
                         }
                     }
@@ -320,24 +314,24 @@ namespace gUSB_Programmer
                             {  // not blank check only but program and verify
                                 // The value -1 means no used word. It stays -1 when every word
                                 // equals blank_value.
-                                ex.PicBuf[BUFID_CODE].i32LastUsedArrayIndex = -1;
+                                ex.PicBuf[Defines.PIC_BUF_CODE].i32LastUsedArrayIndex = -1;
                                 for (i = 0; (i < ex.PIC_DeviceInfo.lCodeMemSize) && (i < Defines.PIC_BUF_CODE_SIZE); i++)
                                 {
                                     // The buffer address is the word index times 2. For example,
                                     // word 0x100 is stored at 0x200.
-                                    p2.PicBuf_SetBufferWord((uint)i * 2, dwBuffer[i]);
+                                    pic_hex.PicBuf_SetBufferWord((uint)i * 2, dwBuffer[i]);
                                     if (dwBuffer[i] != blank_value)
                                     {
-                                        USED = Defines.PIC_BUFFER_FLAG_USED;
-                                        ex.PicBuf[BUFID_CODE].i32LastUsedArrayIndex = i;
+                                        wFlags = Defines.PIC_BUFFER_FLAG_USED;
+                                        ex.PicBuf[Defines.PIC_BUF_CODE].i32LastUsedArrayIndex = i;
                                     }
                                     else
                                     {
-                                        USED = Defines.PIC_BUFFER_FLAG_UNUSED;
+                                        wFlags = Defines.PIC_BUFFER_FLAG_UNUSED;
                                     }
                                     // Each word is flagged used when it differs from
                                     // blank_value, unused otherwise.
-                                    p2.PicBuf_SetMemoryFlags((uint)i * 2, USED);
+                                    pic_hex.PicBuf_SetMemoryFlags((uint)i * 2, wFlags);
                                 }
                             }  // program, verify
                         }
@@ -350,8 +344,8 @@ namespace gUSB_Programmer
                     fIsNonBlank |= ((lCodeMemUsed != -1) || (iEEPROM_Used > -1) || (iIDLOC_Used != 0) || (iSpecialFuncRegister_Used != 0));
                     if (!blank_check_only)
                     {
-                        ex.PicBuf[BUFID_CODE].i32LastUsedArrayIndex = lCodeMemUsed;
-                        ex.PicBuf[BUFID_EEPROM].i32LastUsedArrayIndex = iEEPROM_Used;
+                        ex.PicBuf[Defines.PIC_BUF_CODE].i32LastUsedArrayIndex = lCodeMemUsed;
+                        ex.PicBuf[Defines.PIC_BUF_DATA].i32LastUsedArrayIndex = iEEPROM_Used;
                     }
                 }  // 12 or 14 bits.. classic 16F, no dsPIC
             }
