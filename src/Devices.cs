@@ -53,7 +53,7 @@ namespace gUSB_Programmer
 			// mask of 0x25 (bits 0, 2 and 5) gives 6.
 			for (int i = 0; i <= 31; i++)
 			{
-				if (((ulong)ex.PIC_DeviceInfo.dwConfMemUsedLocations0 & (ulong)(1L << (int)i)) != 0UL)
+				if (((ulong)ex.PIC_DeviceInfo.dwConfMemUsedLocations0 & (ulong)(1L << i)) != 0UL)
 				{
 					iSize = i + 1;
 				}
@@ -68,30 +68,30 @@ namespace gUSB_Programmer
 			// to ulong so it cannot overflow uint.
 			if ((ulong)dwTargetAddress >= (ulong)this.ex.PIC_DeviceInfo.lConfMemBase && (ulong)dwTargetAddress < (ulong)this.ex.PIC_DeviceInfo.lConfMemBase + (ulong)this.ex.PIC_DeviceInfo_iConfMemSize * (ulong)this.ex.PicDevInfo_i32ConfMemAddressFactor)
 			{
-				if ((ulong)dwTargetAddress == (ulong)this.ex.PIC_DeviceInfo.lDeviceIdAddr)
+				if (dwTargetAddress == this.ex.PIC_DeviceInfo.lDeviceIdAddr)
 				{
 					// A mask of zero means the device ID location is never compared during verify.
-					return 0u;
+					return 0;
 				}
 				// On 14-bit cores the configuration word is verified only on the bits covered by
 				// the known field masks, OR'd together.
-				if ((ulong)dwTargetAddress == (ulong)this.ex.PIC_DeviceInfo.lConfWordAdr && (int)this.ex.PIC_DeviceInfo.iBitsPerInstruction == 14)
+				if (dwTargetAddress == this.ex.PIC_DeviceInfo.lConfWordAdr && this.ex.PIC_DeviceInfo.iBitsPerInstruction == 14)
 				{
-					return (uint)this.ex.PIC_DeviceInfo.wCfgmask_unknown | (uint)this.ex.PIC_DeviceInfo.wCfgmask_cpbits | (uint)this.ex.PIC_DeviceInfo.wCfgmask_pwrte | (uint)this.ex.PIC_DeviceInfo.wCfgmask_wdte | (uint)this.ex.PIC_DeviceInfo.wCfgmask_oscillator | (uint)this.ex.PIC_DeviceInfo.wCfgmask_cpd | (uint)this.ex.PIC_DeviceInfo.wCfgmask_lvp | (uint)this.ex.PIC_DeviceInfo.wCfgmask_boden | (uint)this.ex.PIC_DeviceInfo.wCfgmask_mclre | (uint)this.ex.PIC_DeviceInfo.wCfgmask_ddebug | (uint)this.ex.PIC_DeviceInfo.wCfgmask_wrcode | (uint)this.ex.PIC_DeviceInfo.wCfgmask_bandgap | (uint)this.ex.PIC_DeviceInfo.wCfgmask_ccpmx;
+					return (uint)this.ex.PIC_DeviceInfo.wCfgmask_unknown | this.ex.PIC_DeviceInfo.wCfgmask_cpbits | this.ex.PIC_DeviceInfo.wCfgmask_pwrte | this.ex.PIC_DeviceInfo.wCfgmask_wdte | this.ex.PIC_DeviceInfo.wCfgmask_oscillator | this.ex.PIC_DeviceInfo.wCfgmask_cpd | this.ex.PIC_DeviceInfo.wCfgmask_lvp | this.ex.PIC_DeviceInfo.wCfgmask_boden | this.ex.PIC_DeviceInfo.wCfgmask_mclre | this.ex.PIC_DeviceInfo.wCfgmask_ddebug | this.ex.PIC_DeviceInfo.wCfgmask_wrcode | this.ex.PIC_DeviceInfo.wCfgmask_bandgap | this.ex.PIC_DeviceInfo.wCfgmask_ccpmx;
 				}
 				// 24-bit cores get fixed per-address masks. Addresses in range but not listed fall
 				// through to the width-based default below.
-				if ((int)this.ex.PIC_DeviceInfo.iBitsPerInstruction == 24)
+				if (this.ex.PIC_DeviceInfo.iBitsPerInstruction == 24)
 				{
 					switch (dwTargetAddress)
 					{
-					case 16252928u: return 49935u;
-					case 16252930u: return 32831u;
-					case 16252932u: return 34739u;
-					case 16252934u: return 0u;
-					case 16252936u: return 0u;
-					case 16252938u: return 3u;
-					case 16252940u: return 49154u;
+					case 0xF80000: return 0xC30F;
+					case 0xF80002: return 0x803F;
+					case 0xF80004: return 0x87B3;
+					case 0xF80006: return 0;
+					case 0xF80008: return 0;
+					case 0xF8000A: return 0x3;
+					case 0xF8000C: return 0xC002;
 					}
 				}
 				// In configuration memory, 12-bit cores also use the 14-bit mask 0x3FFF.
@@ -99,40 +99,40 @@ namespace gUSB_Programmer
 				{
 				case 12:
 				case 14:
-					return 16383u;
+					return 0x3FFF;
 				case 16:
-					return 65535u;
+					return 0xFFFF;
 				case 24:
-					return 65535u;
+					return 0xFFFF;
 				default:
-					return 65535u;
+					return 0xFFFF;
 				}
 			}
 			// Data EEPROM is checked only after configuration memory, so if the two ranges
 			// overlap, the configuration mask takes precedence. EEPROM bytes are always verified
 			// with 0xFF.
-			if ((ulong)dwTargetAddress >= (ulong)this.ex.PIC_DeviceInfo.lDataMemBase && (long)dwTargetAddress < (long)this.ex.PIC_DeviceInfo.lDataMemBase + this.ex.PIC_DeviceInfo.lDataEEPROMSizeInByte)
+			if ((ulong)dwTargetAddress >= (ulong)this.ex.PIC_DeviceInfo.lDataMemBase && dwTargetAddress < this.ex.PIC_DeviceInfo.lDataMemBase + this.ex.PIC_DeviceInfo.lDataEEPROMSizeInByte)
 			{
-				return 255u;
+				return 0xFF;
 			}
 			// Program memory is verified on the full instruction width. Unknown widths fall back
 			// to 16 bits.
 			switch (this.ex.PIC_DeviceInfo.iBitsPerInstruction)
 			{
 			case 8:
-				return 255u;
+				return 0xFF;
 			case 12:
-				return 4095u;
+				return 0xFFF;
 			case 14:
-				return 16383u;
+				return 0x3FFF;
 			case 16:
-				return 65535u;
+				return 0xFFFF;
 			case 24:
-				return 16777215u;
+				return 0xFFFFFF;
 			case 32:
 				return uint.MaxValue;
 			default:
-				return 65535u;
+				return 0xFFFF;
 			}
 		}
                 
@@ -141,11 +141,11 @@ namespace gUSB_Programmer
 			int result = 12;
 			// Both 16- and 24-bit cores use 16-bit ID locations. Widths of 14 and above that are
 			// not 16 or 24 use 14 bits, and everything below 14 uses 12.
-			if ((int)this.ex.PIC_DeviceInfo.iBitsPerInstruction == 16 || (int)this.ex.PIC_DeviceInfo.iBitsPerInstruction == 24)
+			if (this.ex.PIC_DeviceInfo.iBitsPerInstruction == 16 || this.ex.PIC_DeviceInfo.iBitsPerInstruction == 24)
 			{
 				result = 16;
 			}
-			else if ((int)this.ex.PIC_DeviceInfo.iBitsPerInstruction >= 14)
+			else if (this.ex.PIC_DeviceInfo.iBitsPerInstruction >= 14)
 			{
 				result = 14;
 			}
@@ -155,14 +155,13 @@ namespace gUSB_Programmer
 		public bool PicDev_IsConfigMemLocationValid(uint dwCfgMemAddress)
 		{
 			bool result = false;
-			// The subtraction is done in uint, so an address below lConfMemBase wraps to a large
-			// value instead of going negative; such addresses then fall through to the second
-			// bitmap check and are rejected there.
-			long lIndex = (long)(dwCfgMemAddress - this.ex.PIC_DeviceInfo.lConfMemBase);
+			// The subtraction is done in long, so an address below lConfMemBase gives a negative
+			// index, which both bitmap checks reject.
+			long lIndex = dwCfgMemAddress - this.ex.PIC_DeviceInfo.lConfMemBase;
 			
 			// On 16- and 24-bit cores each configuration location spans two address units, so the
 			// byte offset is halved to get a bit index. Example: base + 6 gives bit 3.
-			if ((int)this.ex.PIC_DeviceInfo.iBitsPerInstruction == 24 || (int)this.ex.PIC_DeviceInfo.iBitsPerInstruction == 16)
+			if (this.ex.PIC_DeviceInfo.iBitsPerInstruction == 24 || this.ex.PIC_DeviceInfo.iBitsPerInstruction == 16)
 			{
 				lIndex /= 2L;
 			}

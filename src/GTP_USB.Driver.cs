@@ -75,7 +75,7 @@ public partial class GTP_USB
 		uint dwMilliseconds = 1000u;
 		this.OpenPipes();
 		uint dwLength = 0u;
-		_MPUSBWrite(this.myOutPipe, (void*)SendData, SendLength, &dwLength, dwMilliseconds);
+		_MPUSBWrite(this.myOutPipe, SendData, SendLength, &dwLength, dwMilliseconds);
 		this.ClosePipes();
 	}
                 
@@ -88,7 +88,7 @@ public partial class GTP_USB
 		uint dwMilliseconds = 1000u;
 		uint dwLen = *ReceiveLength;
 		this.OpenPipes();
-		_MPUSBRead(this.myInPipe, (void*)ReceiveData, dwLen, ReceiveLength, dwMilliseconds);
+		_MPUSBRead(this.myInPipe, ReceiveData, dwLen, ReceiveLength, dwMilliseconds);
 		this.ClosePipes();
 	}
 	

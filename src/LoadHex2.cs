@@ -36,8 +36,6 @@ namespace gUSB_Programmer
             long first_bad_line = 0;
             long line_number = 1;
 
-            line_number = 1;
-
             if (File.Exists(fname) == false)
             {
                 System.Windows.Forms.MessageBox.Show("File not found");
@@ -192,7 +190,7 @@ namespace gUSB_Programmer
                     break;
                 }
             }
-            return (uint)x;
+            return x;
         }
     }
 }

@@ -42,7 +42,6 @@ namespace gUSB_Programmer
             ex.PIC_PRG_iBatchProgState = Defines.BATCH_PROG_OFF;
             ex.PIC_PRG_iBatchProgState2 = Defines.BATCH_PROG_OFF_MY;
             ex.PIC_PRG_iTaskLoadHexFile = Defines.TASK_LOAD_HEX_FILE_OFF;
-            ex.PIC_PRG_iTaskLoadHexFile = Defines.TASK_LOAD_HEX_FILE_OFF;
         }
 
         /// <summary>
@@ -319,7 +318,7 @@ namespace gUSB_Programmer
                                 {
                                     // The buffer address is the word index times 2. For example,
                                     // word 0x100 is stored at 0x200.
-                                    pic_hex.PicBuf_SetBufferWord((uint)i * 2, dwBuffer[i]);
+                                    pic_hex.PicBuf_SetBufferWord(i * 2, dwBuffer[i]);
                                     if (dwBuffer[i] != blank_value)
                                     {
                                         wFlags = Defines.PIC_BUFFER_FLAG_USED;
@@ -331,7 +330,7 @@ namespace gUSB_Programmer
                                     }
                                     // Each word is flagged used when it differs from
                                     // blank_value, unused otherwise.
-                                    pic_hex.PicBuf_SetMemoryFlags((uint)i * 2, wFlags);
+                                    pic_hex.PicBuf_SetMemoryFlags(i * 2, wFlags);
                                 }
                             }  // program, verify
                         }
@@ -350,7 +349,7 @@ namespace gUSB_Programmer
                 }  // 12 or 14 bits.. classic 16F, no dsPIC
             }
             // A null pointer means the caller does not want the blank result.
-            if (pfIsNotBlank != (void*)0)
+            if (pfIsNotBlank != null)
                 *pfIsNotBlank = fIsNonBlank;
             return r;
         }
@@ -455,8 +454,7 @@ namespace gUSB_Programmer
                 }
                 else
                 {
-                    var cmd = ex.PIC_DeviceInfo.wEraseAlgo;
-                    switch (cmd)
+                    switch (ex.PIC_DeviceInfo.wEraseAlgo)
                     {
                         case 0x1:
                             {  // 12C508/509, 16F84/4x, 16F62x, 70x with bulk erase

@@ -36,8 +36,6 @@ namespace gUSB_Programmer
         private PIC_HEX2 pic_hex;
         private Config2 Config;
 
-        private static int i = 0, j = 0, k = 0;
-
         private System.Windows.Forms.RichTextBox richTextCode;
         private System.Windows.Forms.RichTextBox richTextData;
         private System.Windows.Forms.RichTextBox richTextConfig;
@@ -119,12 +117,9 @@ namespace gUSB_Programmer
         /// </summary>
         public bool LoadFileAndProgramPic(string fn, bool program_too)
         {
-            int ok;
             long lBadLine = pic_hex.PIC_HEX_LoadFile(fn);
 
-            ok = (lBadLine == 0 ? 1 : 0);
-
-            if (ok == 0)
+            if (lBadLine != 0)
             {
                 richTextMessage.AppendText(Environment.NewLine + " " + fn + ": error in line " + lBadLine);
                 return false;
@@ -190,9 +185,6 @@ namespace gUSB_Programmer
 
             if ((ex.Config.iProgramWhat & Defines.PIC_PROGRAM_CODE) > 0)
             {
-                pic_hex.PicBuf_ArrayIndexToTargetAddress(0, 0);
-                pic_hex.PicBuf_ArrayIndexToTargetAddress(0, (UInt32)ex.PicBuf[Defines.PIC_BUF_CODE].i32LastUsedArrayIndex);
-
                 // A negative last index means no code was loaded; the run stops with the warning
                 // panel usage.
                 if ((ex.PicBuf[Defines.PIC_BUF_CODE].i32LastUsedArrayIndex) < 0)
@@ -329,7 +321,7 @@ namespace gUSB_Programmer
         {
             int iBytesInRow, x;
             int iPrintedLines = 0;
-            int iNBytes = Defines.PIC_HEX_WORDS_PER_HEX_DUMP, i = 0;
+            int iNBytes = Defines.PIC_HEX_WORDS_PER_HEX_DUMP;
             long iAddr;
             UInt16 u16RangeFlag;
             UInt16 u16RangeFlagOld = 0xffff;
@@ -563,8 +555,6 @@ namespace gUSB_Programmer
             string text;
             uint act_addr, ui32PicWord;
             Devices dev = new Devices(this.ex);
-
-            dev.PicDev_GetNrOfBitsPerIdLocation();
 
 
             m_Updating++;
