@@ -36,8 +36,6 @@ public partial class GTP_USB
 	private unsafe void *myInPipe;
 	private string out_pipe = "\\MCHP_EP1";
 	private string in_pipe = "\\MCHP_EP1";
-	private const string AVAILABLE_UPDATE = "Ok";
-	private const string HARDWARE_OK = "Ok";
 	
 	public uint GetVersion()
 	{

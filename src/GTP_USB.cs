@@ -54,7 +54,7 @@ namespace gUSB_Programmer
             {
                 return "does not answer";
             }
-            return HARDWARE_OK;
+            return Defines.HARDWARE_OK;
         }
 
         /// <summary>
@@ -81,7 +81,7 @@ namespace gUSB_Programmer
                     return "echo differs at byte " + i;
                 }
             }
-            return HARDWARE_OK;
+            return Defines.HARDWARE_OK;
         }
 
         /// <summary>
