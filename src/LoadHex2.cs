@@ -158,7 +158,7 @@ namespace gUSB_Programmer
             // begin is.
             if (cp[0] == '\'' && cp[1] != '\0')
             {
-                return (uint)cp[1];
+                return cp[1];
             }
             for (; digits-- != 0; i++)
             {/* max 8 hex digits */

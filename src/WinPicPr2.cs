@@ -512,7 +512,7 @@ namespace gUSB_Programmer
                         }
 
                         // Only the low byte of each stored word is shown.
-                        memStream.Write(Conversion.UIntToHex_chars((byte)(ui32PicData & 0xFF), 1));
+                        memStream.Write(Conversion.UIntToHex_chars(ui32PicData & 0xFF, 1));
                         memStream.Write(' ');
                     }
 
